@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using GameCore;
+using GameEventNamespace;
+using UnityEngine;
+
+[Prefix("Союзник", "Ally", PrefixAttribute.PrefixType.Show)]
+[RequiredAbility(new Type[] { typeof(PeacefulAbility), typeof(PathFindAbility), typeof(AttackAbility) })]
+[TargetRefresh(refreshType = RefreshMask.Timer, refreshMin = 0.2f, refreshMax = 5f, refreshTime = 2f)]
+public class AllyAbility : PassiveAbility, IItemChecker
+{
+	public Action<AllyAbility> BecameAlly;
+
+	public PlayerTriggerCollider triggerCollider;
+
+	public float maxPlayerDistance = 30f;
+
+	public bool isAlly;
+
+	public bool iFuckedWithYou;
+
+	public float allyDefenseRadius;
+
+	public LayerMask allyDefenseMask;
+
+	private PathFindAbility pathFindAbility;
+
+	private PeacefulAbility peacefulAbility;
+
+	private AttackAbility attackAbility;
+
+	private Health health;
+
+	private Animal ally;
+
+	private List<AgressiveAbility> enemies;
+
+	public override void AbilityAwake()
+	{
+		base.AbilityAwake();
+		enemies = new List<AgressiveAbility>();
+		pathFindAbility = GetAbility<PathFindAbility>();
+		peacefulAbility = GetAbility<PeacefulAbility>();
+		attackAbility = GetAbility<AttackAbility>();
+		health = GetAbility<Health>();
+		// Death is subscribed here and again in SetAlly, so one death can call OnDeath twice.
+		health.Death += OnDeath;
+	}
+
+	private void OnDeath(Health health, string source)
+	{
+		// For the player in angry-animal mode the pack count is lowered so another ally can spawn.
+		if (ally == Player.Instance && GameManager.Instance.IsAngryAnimal)
+		{
+			SizeOfPackAbility ability = ally.GetAbility<SizeOfPackAbility>();
+			if (ability != null)
+			{
+				ability.spawned--;
+			}
+		}
+		if (ally != null)
+		{
+			health.Death -= OnDeath;
+			ally.GetAbility<GetAllysAbility>().allies.Remove(this);
+		}
+	}
+
+	public override void Act()
+	{
+		base.Act();
+		if (!isAlly)
+		{
+			return;
+		}
+		if (pathFindAbility.target == null)
+		{
+			pathFindAbility.SetTarget(this, ally.transform);
+		}
+		if (enemies.Count > 0)
+		{
+			float num = Vector3.Distance(ally.transform.position, base.transform.position);
+			// Drops all fights when more than maxPlayerDistance from the ally.
+			if (num > maxPlayerDistance)
+			{
+				enemies.Clear();
+			}
+			enemies.RemoveAll((AgressiveAbility o) => o.GetAbility<Health>().Value <= 0f);
+			if (enemies.Count > 0)
+			{
+				attackAbility.Act();
+			}
+		}
+		else
+		{
+			Animal component = pathFindAbility.target.GetComponent<Animal>();
+			Health health = (component != null) ? component.GetAbility<Health>() : null;
+			// Looks for a new threat when following the ally or when the current target is dead.
+			if (pathFindAbility.target == ally.transform || (component != null && health.Value == 0f))
+			{
+				bool flag = false;
+				RaycastHit[] array = Physics.SphereCastAll(animal.animalTransform.position, allyDefenseRadius, Vector3.up, allyDefenseRadius, allyDefenseMask);
+				foreach (RaycastHit raycastHit in array)
+				{
+					Animal component2 = raycastHit.collider.GetComponent<Animal>();
+					if (component2 != null)
+					{
+						AgressiveAbility ability = component2.GetAbility<AgressiveAbility>();
+						Health ability2 = component2.GetAbility<Health>();
+						// Value >= 0 also accepts zero-health animals, unlike CheckItem, which
+						// needs more than zero.
+						if (ability != null && ability.activated && ability2 != null && ability2.Value >= 0f)
+						{
+							pathFindAbility.SetTarget(this, component2.transform);
+						}
+						else if (component2 == ally)
+						{
+							flag = true;
+						}
+					}
+				}
+				// Falls back to following the ally when the ally is not inside the sphere.
+				if (!flag)
+				{
+					pathFindAbility.SetTarget(this, ally.transform);
+				}
+			}
+		}
+	}
+
+	public void CheckItem(GameObject item)
+	{
+		if (pathFindAbility.target == item.transform)
+		{
+			pathFindAbility.targetReached = true;
+		}
+		Animal component = item.GetComponent<Animal>();
+		if (component != null)
+		{
+			AgressiveAbility ability = component.GetAbility<AgressiveAbility>();
+			Health ability2 = component.GetAbility<Health>();
+			if (ability != null && ability.activated && ability2 != null && ability2.Value > 0f)
+			{
+				enemies.Add(ability);
+			}
+		}
+	}
+
+	public void UncheckItem(GameObject item)
+	{
+		if (pathFindAbility.target == item.transform)
+		{
+			pathFindAbility.targetReached = false;
+		}
+		Animal component = item.GetComponent<Animal>();
+		if (component != null)
+		{
+			AgressiveAbility ability = component.GetAbility<AgressiveAbility>();
+			if (ability != null)
+			{
+				enemies.Remove(ability);
+			}
+		}
+	}
+
+	// Removes the animal passed in from bot management and sets that animal's side to Ally, not
+	// this one's.
+	public void SetAlly(Animal animal)
+	{
+		BotManager.Instance.RemoveBot(animal as Bot);
+		if (pathFindAbility != null)
+		{
+			pathFindAbility.SetTagAvailability("home", true);
+		}
+		if (peacefulAbility != null)
+		{
+			peacefulAbility.AddDeactivator(this);
+		}
+		isAlly = true;
+		ally = animal;
+		animal.side = Animal.Side.Ally;
+		pathFindAbility.SetTarget(this, ally.transform);
+		triggerCollider.itemCheckers.Add(this);
+		// Records count only player allies in angry-animal mode, matching the decrement in
+		// OnDeath.
+		if (ally == Player.Instance && GameManager.Instance.IsAngryAnimal)
+		{
+			RecordsCounter.Instance.allies++;
+			RecordsCounter.Instance.spawnedAnimals++;
+		}
+		if (BecameAlly != null)
+		{
+			BecameAlly(this);
+		}
+		health.Death += OnDeath;
+	}
+
+	// Reverses SetAlly; ally must be set, since its ally list is accessed before it is cleared.
+	public void DeleteAlly(Animal.Side newSide)
+	{
+		if (peacefulAbility != null)
+		{
+			peacefulAbility.RemoveDeactivator(this);
+		}
+		triggerCollider.itemCheckers.Remove(this);
+		ally.GetAbility<GetAllysAbility>().allies.Remove(this);
+		isAlly = false;
+		ally = null;
+		animal.side = newSide;
+		health.Death -= OnDeath;
+	}
+}

@@ -1,0 +1,224 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.Linq;
+
+/// <summary>
+/// Recruits same-side allies found in the trigger and keeps the group in PlayerPrefs, so it can be
+/// rebuilt on start.
+/// </summary>
+[Prefix("Группа", "Group")]
+public class GetAllysAbility : ActiveAbility, IItemChecker
+{
+    public PlayerTriggerCollider triggerCollider;
+    public List<AllyAbility> allies;
+    [SerializeField, ColorBackground(ColorBackground.ColorType.DebugOnly)] List<AllyAbility> inTriggerAllies;
+
+    MakeChildAbility makeChildAbility;
+    public int alliesPerLevel = 1;
+
+    public override void AbilityStart()
+    {
+        base.AbilityStart();
+        inTriggerAllies = new List<AllyAbility>();
+        allies = new List<AllyAbility>();
+        triggerCollider.itemCheckers.Add(this);
+        makeChildAbility = GetAbility<MakeChildAbility>();
+
+        // Only recruitable allies should be activators, so the ability's own entry is dropped if
+        // the base added one.
+        if(this.activators.Contains(this))
+        {
+            RemoveActivator(this);
+        }
+
+        LoadAllies();
+    }
+
+    void LoadAllies()
+    {
+        // The count key has the current animal index appended (0 without a SaveManager); the
+        // per-ally keys below do not.
+        int alliesCount = PlayerPrefs.GetInt("alliesCount"+ (SaveManager.Instance ? SaveManager.Instance.saveCell.CURRENT_ANIMAL : 0));
+        for (int i = 0; i < alliesCount; i++)
+        {
+            LoadAlly(i);
+        }
+    }
+    void LoadAlly(int i)
+    {
+        string allyName = PlayerPrefs.GetString("ally_" + i + "_name");
+        
+
+        var tempAnimal = InstantiateAlly(allyName);
+
+        AllyAbility ally = tempAnimal.GetAbility<AllyAbility>();
+
+        // Stored inverted relative to the flag: 1 means the ally can still make a child, and a
+        // missing key reads as 0, meaning it cannot.
+        bool canMakeChild = PlayerPrefs.GetInt("ally_" + i + "_canMakeChild") != 0;
+        ally.iFuckedWithYou = !canMakeChild;
+
+        LoadCustomizes(i, tempAnimal);
+        
+        ally.SetAlly(animal);
+
+        allies.Add(ally);
+        Health allyHealth = ally.GetAbility<Health>();
+        if (allyHealth != null)
+        {
+            allyHealth.Death += OnAllyDies;
+        }
+    }
+
+    private Animal InstantiateAlly(string allyName)
+    {
+        // Falls back to a random ally prefab when no prefab has the saved name.
+        Animal tempAnimal = GamePrefabs.Prefabs.allies.FirstOrDefault((b) => b.name.Equals(allyName));
+        if (tempAnimal == null)
+        {
+            tempAnimal = GamePrefabs.Prefabs.allies.RandomItem();
+        }
+        Animal anml = UnityEngine.Object.Instantiate(tempAnimal, animal.animalTransform.position.RandomizeXZ(4,6), animal.animalTransform.rotation);
+        return anml;
+    }
+
+    private static void LoadCustomizes(int i, Animal tempAnimal)
+    {
+        var tempCustoms = tempAnimal.GetAbilities<CustomizeAbillity>();
+        foreach (var temp in tempCustoms)
+        {
+            // Reads -1 when nothing was saved for this customization.
+            int selected = PlayerPrefs.GetInt("ally_" + i + "_customize_" + temp.name, -1);
+            temp.selected = selected;
+        }
+    }
+
+    public void SaveAllies()
+    {
+        PlayerPrefs.SetInt("alliesCount" + (SaveManager.Instance ? SaveManager.Instance.saveCell.CURRENT_ANIMAL : 0), allies.Count);
+        for (int i = 0; i < allies.Count; i++) 
+        {
+            SaveAlly(i);
+        }
+    }
+
+    private void SaveAlly(int i)
+    {
+        // Instances carry Unity's "(Clone)" suffix; stripping it lets InstantiateAlly match the
+        // prefab name on load.
+        PlayerPrefs.SetString("ally_" + i + "_name", allies[i].animal.name.Replace("(Clone)",string.Empty));
+        PlayerPrefs.SetInt("ally_" + i + "_canMakeChild", allies[i].iFuckedWithYou ? 0 : 1);
+        SaveCustomizes(i);
+    }
+
+    private void SaveCustomizes(int i)
+    {
+        
+        var tempCustoms = allies[i].GetAbilities<CustomizeAbillity>();
+        foreach (var temp in tempCustoms)
+        {
+            PlayerPrefs.SetInt("ally_" + i + "_customize_" + temp.name, temp.selected);
+        }
+    }
+
+    public override void Act()
+    {
+        base.Act();
+        // The cap is level * alliesPerLevel + 1, so level 2 with 1 per level allows 3 allies.
+        if(allies.Count >= (level * alliesPerLevel + 1))
+        {
+            GameManager.Instance.ShowInfo("Upgrade your group ability in shop to get more animals!");
+            return;
+        }
+        // Only AllyAbility entries among the activators are candidates, and one is picked at
+        // random.
+        var ally = activators.FindAll((o) => { return o as AllyAbility != null; }).RandomItem();
+        if (ally != null)
+        {
+            AddAlly(ally as AllyAbility);
+        }
+    }
+
+    public void AddAlly(AllyAbility ally)
+    {
+        // Allies that are already recruited are skipped, so a repeated call neither subscribes
+        // Death twice nor adds the ally twice.
+        if (!ally.isAlly)
+        {
+            ally.SetAlly(animal);
+            Health allyHealth = ally.GetAbility<Health>();
+            if(allyHealth != null)
+            {
+                allyHealth.Death += OnAllyDies;
+            }
+            RemoveActivator(ally);
+            allies.Add(ally);
+
+            GameManager.Instance.ShowInfo("You've got a new animal in your group!");
+
+            // An ally with no parent counts as a found female; one with a parent counts as a child
+            // joining the group.
+            if( ally.GetAbility<ChildAbility>() == null || ally.GetAbility<ChildAbility>().parent == null)
+            {
+                Mission.Progress(TaskType.FindFemale, 1);
+            }
+            else
+            {
+                Mission.Progress(TaskType.GetChildToAGroup, 1);
+            }
+
+            // Saved on every change so the stored count always matches the list.
+            SaveAllies();
+        }
+    }
+
+    private void OnAllyDies(Health allyHealth, string source)
+    {
+        AllyAbility ally = allyHealth.GetAbility<AllyAbility>();
+        if (ally)
+        {
+            allies.Remove(ally);
+            SaveAllies();
+        }
+    }
+
+    public void CheckItem(GameObject item)
+    {
+        Animal anml = item.GetComponent<Animal>();
+        if (anml != null)
+        {
+            if(anml.side == this.animal.side)
+            {
+                AllyAbility ally = anml.GetAbility<AllyAbility>();
+                // An animal qualifies only if it is same-side, active, not yet recruited and
+                // alive; an animal without Health counts as alive.
+                bool isAllyCheck = ally != null && ally.active && !ally.isAlly;
+                Health health = anml.GetAbility<Health>();
+                bool isAliveCheck = health == null || health.Value > 0;
+
+                if (isAllyCheck)
+                {
+                    if (isAliveCheck)
+                    {
+                        AddActivator(ally);
+                    }
+
+                }
+            }
+        }
+    }
+
+    public void UncheckItem(GameObject item)
+    {
+        // Both the object and its AllyAbility are removed, because CheckItem adds the AllyAbility
+        // as the activator.
+        RemoveActivator(item);
+
+        Animal anml = item.GetComponent<Animal>();
+        if (anml != null)
+        {
+            AllyAbility ally = anml.GetAbility<AllyAbility>();
+            RemoveActivator(ally);
+        }
+    }
+}
