@@ -124,7 +124,7 @@ public class AbilitiesShop : ShopPanel
 			UpgradableCloudData[] upgradableCloud = null;
 			if (useCloudData)
 			{
-				upgradableCloud = CloudAnalytics.ReadSheet<UpgradableCloudData>(GameManager.balanceSheetId, name);
+				upgradableCloud = CloudSheetReader.ReadSheet<UpgradableCloudData>(GameManager.balanceSheetId, name);
 			}
 
 			// Cloud rows map onto abilities by child order. Abilities beyond the last row keep
@@ -277,9 +277,9 @@ public class AbilitiesShop : ShopPanel
 			var level = ability.level;
 			if (GameManager.Instance.Buy(upgradableAbility.levelsPrices[level]))
 			{
-                if (CrossPromo.Instance)
+                if (UnityAdsComponent.Instance)
                 {
-					CrossPromo.Instance.Show("upgrade");
+					UnityAdsComponent.Instance.Show("upgrade");
 				}
 				
 				ability.level++;

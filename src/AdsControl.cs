@@ -94,7 +94,7 @@ public class AdsControl : MonoBehaviour
 
     private void OnPlayerDeath(Health health, string source)
     {
-        FyberAnalyticsManager.Instance.pSetEventKeyVal("Death", source);
+        AppMetrica.Instance.pSetEventKeyVal("Death", source);
 
         // An ad with placement lose is requested on each player death.
         UnityAdsComponent.Instance.Show("lose");

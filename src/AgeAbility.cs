@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameEventNamespace;
 using UnityEngine;
 
 [Prefix("Рост", "Grow", PrefixAttribute.PrefixType.Show)]

@@ -210,7 +210,7 @@ public class AgesShop : ShopPanel
 
 	private void FindCustomize()
 	{
-		Ability[] array = Player.Instance.abilities;
+		Ability[] array = Player.Instance.abilities.ToArray();
 		foreach (Ability ability in array)
 		{
 			string strB = ability.GetType().FullName;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GameCore;
-using GameEventNamespace;
 using UnityEngine;
 
 [Prefix("Союзник", "Ally", PrefixAttribute.PrefixType.Show)]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using GameCore;
 
 public class Animal : MonoBehaviour
 {
@@ -260,7 +261,7 @@ public class Animal : MonoBehaviour
         if (GameManager.balanceSheetId == null)
             return;
         // Sheet name is the object name without " (Clone)" plus "Abilities".
-        var abilitiesData = CloudDataManager.ReadSheet<CloudAbilitiesData>(GameManager.balanceSheetId, name.Replace(" (Clone)", string.Empty) + "Abilities");
+        var abilitiesData = CloudSheetReader.ReadSheet<CloudAbilitiesData>(GameManager.balanceSheetId, name.Replace(" (Clone)", string.Empty) + "Abilities");
         if (abilitiesData != null)
         {
             foreach (var cloudAbilityData in abilitiesData)

@@ -118,11 +118,11 @@ public class AnimalsShop : ShopPanel
             selectable = true;
             SaveManager.Instance.saveCell.Animals[index].animal.isBought = true;
 
-            if (AdsManager.Instance)
-                AdsManager.Instance.Show("buyitem");
+            if (UnityAdsComponent.Instance)
+                UnityAdsComponent.Instance.Show("buyitem");
 
-            if (AnalyticsManager.Instance)
-                AnalyticsManager.Instance.pSetEventKeyVal("Buy Item", "Animal " + SaveManager.Instance.saveCell.Animals[index].animal.name);
+            if (AppMetrica.Instance)
+                AppMetrica.Instance.pSetEventKeyVal("Buy Item", "Animal " + SaveManager.Instance.saveCell.Animals[index].animal.name);
         }
         if (selectable)
         {
@@ -135,11 +135,11 @@ public class AnimalsShop : ShopPanel
         AnimalCloudData[] data = null;
         if (useCloudData)
         {
-            if (GameConfig.CloudBalanceId != null)
+            if (GameManager.balanceSheetId != null)
             {
                 // The sheet is looked up by this GameObject's name, so renaming the object changes
                 // which sheet is read.
-                data = CloudSheetReader.ReadSheet<AnimalCloudData>(GameConfig.CloudBalanceId, name);
+                data = CloudSheetReader.ReadSheet<AnimalCloudData>(GameManager.balanceSheetId, name);
             }
         }
         // If no sheet data is loaded, the animalData set in the inspector is kept.

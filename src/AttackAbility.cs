@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameEventNamespace;
 using UnityEngine;
 
 [Prefix("Атака", "Attack", PrefixAttribute.PrefixType.Show)]

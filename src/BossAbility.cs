@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameCore;
 
 /// <summary>
 /// The boss aggros as usual and the timer refresh brings it home if it strays too far.

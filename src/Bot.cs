@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameCore;
 
 #region
 public class Bot : Animal

@@ -1,6 +1,4 @@
-using PreviewLabs;
 using System;
-using WellFired;
 using UnityEngine;
 
 /// <summary>

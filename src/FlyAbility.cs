@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using WellFired;
 
 /// <summary>
 /// Free flight with no gravity; it keeps a minimum height above water unless fallOnWater lets it

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using GameCore;
 
 /// <summary>
 /// Recruits same-side allies found in the trigger and keeps the group in PlayerPrefs, so it can be

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using GameCore;
 
 [RequiredAbility(typeof(Health))]
 [Prefix("Бар здоровья", "Health bar. Вообще, только для AngryAnimal.")]

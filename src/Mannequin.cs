@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;
 using System;
-using Pathfinding.RVO;
 
 public class Mannequin : Animal {
     public static bool creatingMannequin { get; private set; }

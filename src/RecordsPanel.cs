@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MiniJSON;
-using YourLegacy.RALLARIXUtils;
 
 public class RecordsPanel : MonoBehaviour
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using GameCore;
 
 /// <summary>
 /// Merges the Inspector kinds with the online balance sheets and builds the saved shop data on
@@ -40,9 +41,9 @@ public class SaveManagerDataReader : MonoBehaviour
         SaveManager.Instance.animalKindsDictionary = new Dictionary<string, Kind>(this.kindsDictionary);
         AnimalCloudData[] animals = null;
         // Without a sheet id, stats stay as set in the Inspector and no save data is created.
-        if (CloudConfig.CloudBalanceId != null)
+        if (GameManager.balanceSheetId != null)
         {
-            animals = CloudSheetReader.ReadSheet<AnimalCloudData>(CloudConfig.CloudBalanceId, this.AnimalsSheet);
+            animals = CloudSheetReader.ReadSheet<AnimalCloudData>(GameManager.balanceSheetId, this.AnimalsSheet);
             for (i = 0; i < animals.Length; i++)
             {
                 if (animals[i] != null && this.kindsDictionary.ContainsKey(animals[i].name))
@@ -83,15 +84,15 @@ public class SaveManagerDataReader : MonoBehaviour
                 }
             }
 
-            SkinCloudData[] array = CloudSheetReader.ReadSheet<SkinCloudData>(CloudConfig.CloudBalanceId, this.SkinsSheet);
-            UpgradableCloudData[] allAbilities = CloudSheetReader.ReadSheet<UpgradableCloudData>(CloudConfig.CloudBalanceId, this.StatsSheet);
+            SkinCloudData[] array = CloudSheetReader.ReadSheet<SkinCloudData>(GameManager.balanceSheetId, this.SkinsSheet);
+            UpgradableCloudData[] allAbilities = CloudSheetReader.ReadSheet<UpgradableCloudData>(GameManager.balanceSheetId, this.StatsSheet);
             List<AbilityTemplate> abilitysList = new List<AbilityTemplate>();
             for (i = 0; i < allAbilities.Length; i++)
             {
                 abilitysList.Add(new AbilityTemplate(allAbilities[i].name.ToUpper(), 0));
             }
 
-            UpgradableCloudData[] array2 = CloudSheetReader.ReadSheet<UpgradableCloudData>(CloudConfig.CloudBalanceId, this.AbilitiesSheet);
+            UpgradableCloudData[] array2 = CloudSheetReader.ReadSheet<UpgradableCloudData>(GameManager.balanceSheetId, this.AbilitiesSheet);
             List<AbilityTemplate> list = new List<AbilityTemplate>();
             for (i = 0; i < array2.Length; i++)
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using YourLegacy.RALLARIXUtils;
 using Random = UnityEngine.Random;
 
 
@@ -176,8 +175,8 @@ public class ShopController : MonoBehaviour
 
     void OnEnable()
     {
-        if (initialized && RallarixAnalytics.Instance)
-            RallarixAnalytics.Instance.pSetEventStr("Shop");
+        if (initialized && AppMetrica.Instance)
+            AppMetrica.Instance.pSetEventStr("Shop");
 
         // This opens the first shown tab that has a panel. At least one such tab must exist,
         // because SelectTab indexes the list directly.
@@ -194,8 +193,8 @@ public class ShopController : MonoBehaviour
 
     void OnDisable()
     {
-        if (initialized && RallarixAnalytics.Instance)
-            RallarixAnalytics.Instance.pSetEventStr("Close Shop");
+        if (initialized && AppMetrica.Instance)
+            AppMetrica.Instance.pSetEventStr("Close Shop");
     }
 
     public void SelectTab(int index)

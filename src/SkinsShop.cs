@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using GameCore;
 
 /// <summary>
 /// Row shape read from the balance sheet; field names must match sheet columns.
@@ -172,7 +173,7 @@ public class SkinsShop : ShopPanel
         {
             if (GameManager.balanceSheetId != null)
             {
-                data = SheetReader.ReadSheet<SkinCloudData>(GameManager.balanceSheetId, name);
+                data = CloudSheetReader.ReadSheet<SkinCloudData>(GameManager.balanceSheetId, name);
             }
 
             // Sheet data is applied only when its row count matches the customize object count;
@@ -441,9 +442,9 @@ public class SkinsShop : ShopPanel
 		{
 			skin.bought = true;
 			customize.selected = index;
-            if (ClickBox.Instance)
+            if (UnityAdsComponent.Instance)
             {
-                ClickBox.Instance.Show("buyitem");
+                UnityAdsComponent.Instance.Show("buyitem");
             }
             if (AppMetrica.Instance)
             {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PathologicalGames;
-using MoreMountains.NiceVibrations;
 
 /// <summary>
 /// Wall-crawl movement; it needs a capsule collider, otherwise the animal is deactivated.

@@ -1,0 +1,7 @@
+public enum LegendPointType
+{
+    Child,
+    PetBot,
+    Boss,
+    PointOfInterest
+}

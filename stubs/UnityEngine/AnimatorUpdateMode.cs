@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine: which clock drives an animator.
+namespace UnityEngine
+{
+    public enum AnimatorUpdateMode
+    {
+        Normal,
+        AnimatePhysics,
+        UnscaledTime
+    }
+}

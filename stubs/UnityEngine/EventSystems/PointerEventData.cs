@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine: what a pointer (touch or mouse) event tells its handlers.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData
+    {
+        public enum InputButton
+        {
+            Left,
+            Right,
+            Middle
+        }
+
+        public Vector2 position;
+        public int pointerId;
+        public InputButton button;
+
+        public PointerEventData(EventSystem eventSystem)
+        {
+        }
+    }
+}
