@@ -13,6 +13,7 @@ using Object = UnityEngine.Object;
 public static class Kit
 {
     private static readonly List<GameObject> roots = new List<GameObject>();
+    private static readonly List<GameObject> asleep = new List<GameObject>();
 
     /// <summary>
     /// The roots the current scene was built with, for finding objects by name.
@@ -55,14 +56,23 @@ public static class Kit
     }
 
     /// <summary>
-    /// Brings the roots made since the last Wake to life in the order they were made; the ones
-    /// listed in asleep stay inactive (templates, closed panels).
+    /// A root that stays asleep: the prefabs kept under it live only as their copies.
     /// </summary>
-    public static void Wake(params GameObject[] asleep)
+    public static GameObject Template(string name)
+    {
+        GameObject go = Obj(name, null);
+        asleep.Add(go);
+        return go;
+    }
+
+    /// <summary>
+    /// Brings the roots made since Forget to life, in the order they were made.
+    /// </summary>
+    public static void Wake()
     {
         foreach (GameObject root in Roots.ToArray())
         {
-            if (Array.IndexOf(asleep, root) < 0)
+            if (!asleep.Contains(root))
             {
                 root.SetActive(true);
             }
@@ -72,6 +82,7 @@ public static class Kit
     public static void Forget()
     {
         roots.Clear();
+        asleep.Clear();
     }
 
     /// <summary>

@@ -28,7 +28,7 @@ public class PersistentCall : MonoBehaviour
         {
             return;
         }
-        int count = objectArgument != null || argument != null ? 1 : 0;
+        int count = objectArgument != null || !string.IsNullOrEmpty(argument) ? 1 : 0;
         MethodInfo call = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .First(m => m.Name == method && m.GetParameters().Length == count);
         object[] args = new object[count];

@@ -67,10 +67,14 @@ public static class PlayerBuilder
         wall.moveSpeed = 3f;
         wall.rotateSpeed = 90f;
         wall.raycastMask = LayerMask.GetMask("Default", "Ground");
-        Kit.Ab<FlightSpeedAbility>(go, "FlightSpeed").perLevelStats = Kit.Levels(6f, 0.5f);
-        Kit.Ab<FlightVectorAbility>(go, "FlightVector").perLevelStats = Kit.Levels(90f, 10f);
-        Kit.Ab<FlightDistanceAbility>(go, "FlightDistance").perLevelStats = Kit.Levels(6f, 1f);
-        Kit.Ab<FatigueAbility>(go, "Fatigue").perLevelStats = Kit.Levels(30f, -2f);
+        FlightSpeedAbility flightSpeed = Kit.Ab<FlightSpeedAbility>(go, "FlightSpeed");
+        flightSpeed.perLevelStats = Kit.Levels(flightSpeed.currentSpeed = 6f, 0.5f);
+        FlightVectorAbility flightVector = Kit.Ab<FlightVectorAbility>(go, "FlightVector");
+        flightVector.perLevelStats = Kit.Levels(flightVector.currentVector = 90f, 10f);
+        FlightDistanceAbility flightDistance = Kit.Ab<FlightDistanceAbility>(go, "FlightDistance");
+        flightDistance.perLevelStats = Kit.Levels(flightDistance.currentDistance = 6f, 1f);
+        FatigueAbility fatigue = Kit.Ab<FatigueAbility>(go, "Fatigue");
+        fatigue.perLevelStats = Kit.Levels(fatigue.currentFatigue = 30f, -2f);
         WaterSurfAbility surf = Kit.Ab<WaterSurfAbility>(go, "WaterSurf");
         surf.layerMask = LayerMask.GetMask("Water");
 

@@ -260,8 +260,8 @@ public class Animal : MonoBehaviour
     {
         if (GameManager.balanceSheetId == null)
             return;
-        // Sheet name is the object name without " (Clone)" plus "Abilities".
-        var abilitiesData = CloudSheetReader.ReadSheet<CloudAbilitiesData>(GameManager.balanceSheetId, name.Replace(" (Clone)", string.Empty) + "Abilities");
+        // Sheet name is the object name without "(Clone)" plus "Abilities".
+        var abilitiesData = CloudSheetReader.ReadSheet<CloudAbilitiesData>(GameManager.balanceSheetId, name.Replace("(Clone)", string.Empty) + "Abilities");
         if (abilitiesData != null)
         {
             foreach (var cloudAbilityData in abilitiesData)

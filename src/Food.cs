@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameCore;
 using UnityEngine;
 
 /// <summary>
@@ -21,9 +20,6 @@ public class Food : MonoBehaviour
 
     // Compared with the size of an animal that wants to grab it.
     public float size = 1f;
-
-    // Eating it pays the eater's specialFoodReward.
-    public bool special;
 
     public Transform grabPosition;
 
@@ -80,10 +76,6 @@ public class Food : MonoBehaviour
             if (!Mission.Progress(type, 1))
             {
                 Mission.Progress(TaskType.Eat, 1);
-            }
-            if (special && GameManager.Instance != null)
-            {
-                GameManager.Instance.AddMoney(eater.specialFoodReward);
             }
         }
         Destroy(gameObject);

@@ -1,14 +1,13 @@
 // Stand-in for the Unity engine: an animator; it plays nothing and keeps its parameters.
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        // Parameters hang on the instance outside its fields, so a clone starts with none, as in
-        // the engine, and never shares them with its original.
-        static readonly ConditionalWeakTable<Animator, Dictionary<string, object>> parameters = new ConditionalWeakTable<Animator, Dictionary<string, object>>();
+        // A clone starts from no parameters, as in the engine.
+        [System.NonSerialized]
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public float speed = 1f;
         public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
@@ -18,19 +17,14 @@ namespace UnityEngine
             get { return enabled && gameObject.activeInHierarchy; }
         }
 
-        Dictionary<string, object> Parameters
-        {
-            get { return parameters.GetValue(this, a => new Dictionary<string, object>()); }
-        }
-
         T Get<T>(string name)
         {
-            return Parameters.TryGetValue(name, out object value) && value is T result ? result : default(T);
+            return parameters.TryGetValue(name, out object value) && value is T result ? result : default(T);
         }
 
         public void SetBool(string name, bool value)
         {
-            Parameters[name] = value;
+            parameters[name] = value;
         }
 
         // A trigger reads as true until it is reset.
@@ -41,7 +35,7 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value)
         {
-            Parameters[name] = value;
+            parameters[name] = value;
         }
 
         public float GetFloat(string name)
@@ -51,7 +45,7 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value)
         {
-            Parameters[name] = value;
+            parameters[name] = value;
         }
 
         public int GetInteger(string name)
@@ -61,12 +55,12 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            Parameters[name] = true;
+            parameters[name] = true;
         }
 
         public void ResetTrigger(string name)
         {
-            Parameters[name] = false;
+            parameters[name] = false;
         }
     }
 }

@@ -37,6 +37,7 @@ namespace UnityEngine
             playing = false;
         }
 
+        // A one-shot leaves no state behind in the stand-in.
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
         }

@@ -13,9 +13,5 @@ namespace UnityEngine.EventSystems
         public Vector2 position;
         public int pointerId;
         public InputButton button;
-
-        public PointerEventData(EventSystem eventSystem)
-        {
-        }
     }
 }

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    // Listeners are private state, so a copied event starts without them, as in the engine.
     [System.Serializable]
     public class UnityEvent
     {
+        // Listeners added in code are not copied along with the event, as in the engine.
+        [System.NonSerialized]
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)

@@ -6,6 +6,7 @@ namespace UnityEngine.Events
     [System.Serializable]
     public class UnityEvent<T0>
     {
+        [System.NonSerialized]
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call)

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: a UI button.
-using System.Runtime.CompilerServices;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -10,13 +9,7 @@ namespace UnityEngine.UI
         {
         }
 
-        // Listeners hang on the instance outside its fields, so a clone never shares them.
-        static readonly ConditionalWeakTable<Button, ButtonClickedEvent> events = new ConditionalWeakTable<Button, ButtonClickedEvent>();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return events.GetValue(this, b => new ButtonClickedEvent()); }
-        }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
         // Stand-in only: a user's click, which reaches onClick only when the button can be used.
         public void Press()

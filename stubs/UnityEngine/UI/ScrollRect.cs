@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: a UI scroll view; it keeps its scroll position as 0..1 per axis.
-using System.Runtime.CompilerServices;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -11,16 +10,11 @@ namespace UnityEngine.UI
         {
         }
 
-        static readonly ConditionalWeakTable<ScrollRect, ScrollRectEvent> events = new ConditionalWeakTable<ScrollRect, ScrollRectEvent>();
-
         public RectTransform content;
 
         Vector2 position;
 
-        public ScrollRectEvent onValueChanged
-        {
-            get { return events.GetValue(this, s => new ScrollRectEvent()); }
-        }
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
         // Listeners hear only of a real change.
         public Vector2 normalizedPosition

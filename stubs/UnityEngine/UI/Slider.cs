@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: a UI slider with a value between minValue and maxValue.
-using System.Runtime.CompilerServices;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -10,17 +9,12 @@ namespace UnityEngine.UI
         {
         }
 
-        static readonly ConditionalWeakTable<Slider, SliderEvent> events = new ConditionalWeakTable<Slider, SliderEvent>();
-
         public float minValue = 0f;
         public float maxValue = 1f;
 
         float current;
 
-        public SliderEvent onValueChanged
-        {
-            get { return events.GetValue(this, s => new SliderEvent()); }
-        }
+        public SliderEvent onValueChanged = new SliderEvent();
 
         // Clamped to the range; listeners hear only of a real change.
         public float value
