@@ -44,7 +44,7 @@ public static class Program
     /// <summary>
     /// Does one typed line; false on quit.
     /// </summary>
-    private static bool Run(string line)
+    public static bool Run(string line)
     {
         string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || line.StartsWith("#"))
@@ -84,7 +84,7 @@ public static class Program
         return true;
     }
 
-    private static void Step(int frames)
+    public static void Step(int frames)
     {
         for (int i = 0; i < frames; i++)
         {
@@ -155,7 +155,7 @@ public static class Program
     /// The object of that name, or "parent/child" path, or failing those the one showing that
     /// text; live objects first.
     /// </summary>
-    private static GameObject Find(string name)
+    public static GameObject Find(string name)
     {
         List<Transform> all = new List<Transform>(UnityEngine.Object.FindObjectsOfType<Transform>());
         foreach (GameObject root in Kit.Roots)
@@ -184,7 +184,7 @@ public static class Program
     /// <summary>
     /// The repository's stubs/sheets, looked for upwards from the program and the working folder.
     /// </summary>
-    private static string FindSheets()
+    public static string FindSheets()
     {
         foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
         {

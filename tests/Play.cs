@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the host does, on a fresh save folder, and types the host's commands.
+/// </summary>
+public static class Play
+{
+    private static SheetServer server;
+
+    public static void Start(string scene = "menu")
+    {
+        if (server == null)
+        {
+            server = new SheetServer(Program.FindSheets());
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => server.Dispose();
+            Engine.RegisterScene("menu", MenuScene.Build);
+            Engine.RegisterScene("game", GameScene.Build);
+        }
+        CloudSheetReader.AddressFormat = server.AddressFormat;
+        Restart(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")), scene);
+    }
+
+    /// <summary>
+    /// A new start of the program on the given save folder, as the next run of the host.
+    /// </summary>
+    public static void Restart(string save, string scene = "menu")
+    {
+        Engine.Reset();
+        Kit.Forget();
+        Application.persistentDataPath = save;
+        SceneManager.LoadScene(scene);
+        Program.Step(1);
+    }
+
+    public static void Type(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            Program.Run(line);
+            Program.Step(1);
+        }
+    }
+
+    public static T Get<T>(string name) where T : Component
+    {
+        GameObject go = Program.Find(name);
+        Assert.True(go != null, "no object " + name);
+        return go.GetComponent<T>();
+    }
+}
