@@ -25,6 +25,8 @@ public class Assets
     public Assets()
     {
         settings.cloudId = "balance";
+        // The project's AngryAnimal variant (health bars over the animals, no missions) when asked for.
+        settings.isAngryAnimal = System.Environment.GetEnvironmentVariable("GAME_ANGRY") == "1";
         settings.inMenuMusic = Clip("MenuTheme", 60f);
         settings.inGameMusic = Clip("GameTheme", 90f);
         settings.licensesText = "Music: made-up tracks, free to use.";
@@ -45,6 +47,8 @@ public class Assets
             Kind kind = ScriptableObject.CreateInstance<Kind>();
             kind.name = kind.KindName = Animals[i];
             kind.isHunter = i < 2;
+            // Hunters carry off the bodies of all but predators.
+            kind.GrabType = kind.isHunter ? GrabTargets.NOT_AGRESSIVE : GrabTargets.ALL;
             Kit.Set(kind, "abilitiesTypesToActivate", new List<string>(abilities[i]));
             Kit.Set(kind, "abilitiesTypesToDeactivate", new List<string>());
             Kit.Set(kind, "skinMaterials", skinMaterials[i]);

@@ -43,6 +43,7 @@ public static class BotBuilder
     public static Bot Bear(GameObject holder)
     {
         Bot bot = NewBot("Bear", holder, Animal.Side.Enemie, 300f, 3f);
+        bot.useCloudData = true;
         Peaceful(bot);
         Agressive(bot, 25f, 12f);
         Kit.Ab<BossAbility>(bot).letGoRadius = 20f;
@@ -65,6 +66,7 @@ public static class BotBuilder
     public static Bot Wolf(GameObject holder, Assets assets)
     {
         Bot bot = NewBot("Wolf", holder, Animal.Side.Ally, 80f, 4.5f);
+        bot.useCloudData = true;
         AgeAbility age = Kit.Ab<AgeAbility>(bot);
         age.ages = new List<Age>(assets.ages);
         age.selected = 2;
@@ -85,7 +87,8 @@ public static class BotBuilder
         GameObject go = Kit.Obj(name, holder, typeof(Rigidbody), typeof(CapsuleCollider));
         go.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
         CapsuleCollider body = go.GetComponent<CapsuleCollider>();
-        body.center = new Vector3(0f, 0.6f, 0f);
+        // Lying along its length, down to the ground.
+        body.center = new Vector3(0f, 0.4f, 0f);
         body.radius = 0.4f;
         body.height = 1.4f;
         body.direction = 2;

@@ -23,6 +23,9 @@ public static class GameScene
         prefabs.canvasHealthBar = bar;
         Bot wolf = BotBuilder.Wolf(holder, assets);
         prefabs.allies = new Animal[] { wolf };
+        // A stray of the player's side standing in front of it, to recruit (and a mother to be).
+        Bot stray = BotBuilder.Wolf(Kit.Obj("Strays", null), assets).At(0f, 0f, 1.5f);
+        stray.GetComponentInChildren<PeacefulAbility>(true).standPossibility = 0f;
         GameObject den = Kit.Obj("Den", holder);
         den.AddComponent<Home>().spawnObjectsTarget = Kit.Obj("SpawnTarget", den).At(0f, 0f, 1f).transform;
         foreach (Kind kind in assets.kinds)
@@ -72,7 +75,7 @@ public static class GameScene
         Meal("Berries", 0f, 5f);
         Meal("Meat", -2f, 4f);
         Meal("Apple", 6f, -6f);
-        GameObject lookout = Kit.Obj("Lookout", null).At(0f, 0f, -30f);
+        GameObject lookout = Kit.Obj("Lookout", null).At(0f, 0f, -12f);
         lookout.AddComponent<PointOfInterest>();
         SphereCollider sight = lookout.GetComponent<SphereCollider>();
         sight.isTrigger = true;
@@ -88,6 +91,10 @@ public static class GameScene
         BotManager bots = Kit.Obj("BotManager", null).AddComponent<BotManager>();
         bots.allysPointsContainer = Points("AllyPoints", 3, 3f, 3f, Vector3.zero);
         Bot deer = BotBuilder.Deer(holder);
+        // A deer grazing near the start (it stands until hurt), for the player to hunt or bite.
+        Bot prey = BotBuilder.Deer(null);
+        prey.GetComponentInChildren<PeacefulAbility>(true).standPossibility = 0f;
+        prey.transform.position = new Vector3(3f, 0f, 3f);
         bots.botAreas = new List<BotManager.BotArea>
         {
             new BotManager.BotArea { name = "Forest", pointsContainer = forest, minBotSpawnDistance = 15f, maxBotSpawnDistance = 90f, maxActiveBots = 8, botsPrefabs = new[] { deer, deer, BotBuilder.Hyena(holder), BotBuilder.Boar(holder), wolf } },
@@ -97,8 +104,8 @@ public static class GameScene
     }
 
     /// <summary>
-    /// A mission at each index the menu can store: the levels 1..LevelMax, or the age; the last
-    /// one makes up its tasks.
+    /// A mission at each index the menu can store: the levels 1..LevelMax, or the age; mission 1
+    /// leads on to the next, the last one makes up its tasks, the others are won.
     /// </summary>
     private static MissionManager Missions(int count)
     {
@@ -115,7 +122,8 @@ public static class GameScene
             Mission mission = Kit.Add<Mission>("Mission" + i, manager);
             mission.tasks = new List<Task>();
             mission.generate = i == count - 1;
-            mission.canWin = !mission.generate;
+            mission.launchNext = i == 1 && !mission.generate;
+            mission.canWin = !mission.generate && !mission.launchNext;
             if (!mission.generate)
             {
                 foreach (TaskType type in tasks[i % tasks.Length])
@@ -124,7 +132,7 @@ public static class GameScene
                 }
             }
             mission.winReward = 100 * (i + 1);
-            mission.availableTasksToGenerate = new[] { TaskType.Eat, TaskType.KillPeacefulAnimal, TaskType.KillPredator, TaskType.Scout, TaskType.Destroy };
+            mission.availableTasksToGenerate = new[] { TaskType.Eat, TaskType.EatMeat, TaskType.EatPlant, TaskType.KillPeacefulAnimal, TaskType.KillPredator, TaskType.Scout, TaskType.Destroy };
         }
         return manager.AddComponent<MissionManager>();
     }
@@ -147,12 +155,15 @@ public static class GameScene
         tutorial.panels = new[] { Kit.Label("TutorialMove", tutorial, "Move with the stick").gameObject, Kit.Label("TutorialEat", tutorial, "Eat to grow").gameObject, Kit.Label("TutorialShop", tutorial, "Upgrade in the shop").gameObject };
         tutorial.typesWhiteList = new List<string>();
         Kit.Btn("Next", tutorial, tutorial, nameof(Tutorial.NextPanel));
+        Kit.Toggle("Help", canvas, tutorial.gameObject, null);
         services.game.tutorial = tutorial;
 
         GameObject win = Kit.Panel("WinPanel", canvas, false);
         services.game.winPanel = win;
         services.game.levelReward = Kit.Label("LevelReward", win);
         Kit.Btn("NextMission", win, missions, nameof(MissionManager.NextMission));
+        Kit.Btn("RestartMission", canvas, missions, nameof(MissionManager.Restart));
+        Kit.Btn("ResetMission", canvas, missions, nameof(MissionManager.Reset));
     }
 
     private static GameObject Solid(string name, Vector3 position, Vector3 size)

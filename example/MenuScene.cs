@@ -91,8 +91,8 @@ public static class MenuScene
         Kit.Img("Icon", settings.musicButton);
         settings.soundButtonOn = settings.musicButtonOn = Assets.Icon("On");
         settings.soundButtonOff = settings.musicButtonOff = Assets.Icon("Off");
-        settings.licensesText = Kit.Label("Licenses", options, assets.settings.licensesText);
-        Kit.Toggle("OptionsBack", options, main, options);
+        settings.licensesText = Kit.Label("Licenses", options);
+        Kit.Call(Kit.Toggle("OptionsBack", options, main, options), menu, nameof(MenuManager.SaveSoundValue));
 
         services.Reader();
         Kit.Wake();

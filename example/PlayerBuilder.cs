@@ -45,7 +45,10 @@ public static class PlayerBuilder
             model3d.gameObjects.Add(models[i]);
             skin.skinsWithRoot[i] = new CustomizeMaterialAbility.SkinWithRoot { name = Assets.Animals[i], RootForFind = models[i].transform, materials = assets.skinMaterials[i] };
         }
-        Kit.Ab<AgeAbility>(go).ages = new List<Age>(assets.ages);
+        AgeAbility age = Kit.Ab<AgeAbility>(go);
+        age.ages = new List<Age>(assets.ages);
+        // A cub, as the save starts; the shop's mannequins copy it (-1 would give each a random age).
+        age.selected = 0;
 
         Stat(Kit.Ab<Health>(go, "Health"), 100f, 1f, hud, "HealthBar");
         Stat(Kit.Ab<Endurance>(go, "Endurance"), 100f, 5f, hud, "EnduranceBar");
@@ -155,7 +158,7 @@ public static class PlayerBuilder
         if (hud != null && bar != null)
         {
             StatBar statBar = Kit.Add<StatBar>(bar, hud);
-            statBar.bar = Kit.Img("Fill", statBar);
+            statBar.bar = Kit.Img("Fill", statBar, bar == "EnduranceBar" ? Image.Type.Filled : Image.Type.Simple);
             statBar.fader = Kit.Img("Fader", statBar);
             stat.statBar = statBar;
         }

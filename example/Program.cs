@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -26,6 +27,7 @@ public static class Program
             Console.CancelKeyPress += (sender, e) => server.Dispose();
             CloudSheetReader.AddressFormat = server.AddressFormat;
             Application.persistentDataPath = Path.GetFullPath(save);
+            MenuScene.LevelMax = int.Parse(Environment.GetEnvironmentVariable("GAME_LEVELS") ?? "1");
             Engine.RegisterScene("menu", MenuScene.Build);
             Engine.RegisterScene("game", GameScene.Build);
             SceneManager.LoadScene("menu");
@@ -70,10 +72,14 @@ public static class Program
                 case "look":
                     Look(rest);
                     break;
+                case "slide":
+                    int space = rest.LastIndexOf(' ');
+                    Find(rest.Substring(0, space)).GetComponent<Slider>().value = float.Parse(rest.Substring(space + 1), CultureInfo.InvariantCulture);
+                    break;
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("Commands: click NAME, axis NAME VALUE, wait SECONDS, look NAME, quit");
+                    Console.WriteLine("Commands: click NAME, axis NAME VALUE, slide NAME VALUE, wait SECONDS, look NAME, quit");
                     break;
             }
         }
@@ -182,11 +188,12 @@ public static class Program
     }
 
     /// <summary>
-    /// The repository's stubs/sheets, looked for upwards from the program and the working folder.
+    /// The repository's stubs/sheets, looked for upwards from the working folder, the program and
+    /// the caller's source file (builds with an artifacts path live outside the repository).
     /// </summary>
-    public static string FindSheets()
+    public static string FindSheets([CallerFilePath] string source = "")
     {
-        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Path.GetDirectoryName(source) })
         {
             for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
             {

@@ -54,7 +54,9 @@ public static class ShopBuilder
 
     private static AnimalsShop Animals(ShopController shop, GridLayoutGroup strip)
     {
-        AnimalsShop panel = Kit.Panel("AnimalsShop", shop, false).AddComponent<AnimalsShop>();
+        // The tab opens a plain panel holding the animals shop, so a skin change does not select an animal.
+        ShopPanel tabPanel = Kit.Panel("AnimalsPanel", shop, false).AddComponent<ShopPanel>();
+        AnimalsShop panel = Kit.Add<AnimalsShop>("AnimalsShop", tabPanel);
         panel.useCloudData = true;
         panel.shopItems = new List<AnimalShopItem>();
         panel.IconsForShop = new AnimalIcons[Assets.Animals.Length];
@@ -74,12 +76,14 @@ public static class ShopBuilder
         item.descriptionText = Kit.Label("Description", item);
         item.animalImage = Kit.Img("Icon", item);
         item.SelectedFrame = Kit.Img("Selected", item).gameObject;
-        // Animals are shown by their icons, not by a mannequin picture.
+        // Animal cards show their icon and no mannequin picture: nothing turns a card's mannequin to
+        // its animal, and a card with a picture gets its mannequin from the skins shop before the
+        // animals shop copies it, so the copies would carry mannequins nothing initializes.
         Object.DestroyImmediate(item.skinImage.gameObject);
         item.skinImage = null;
         item.shop = panel;
         panel.templateAnimalItem = item;
-        AddTab(shop, strip, "AnimalsTab", panel);
+        AddTab(shop, strip, "AnimalsTab", tabPanel);
         return panel;
     }
 

@@ -31,6 +31,9 @@ public abstract class Ability : MonoBehaviour
 
     private bool abilityStarted;
 
+    // The state OnActivate/OnDeactivate last told of; an ability may set active itself in between.
+    private bool announced;
+
     public bool playerAbility
     {
         get
@@ -134,10 +137,23 @@ public abstract class Ability : MonoBehaviour
         }
         activators.RemoveAll(o => o == null);
         deactivators.RemoveAll(o => o == null);
-        bool wasActive = active;
-        CheckState();
-        if (active != wasActive)
+        FollowCheck();
+    }
+
+    /// <summary>
+    /// Works the state out and calls OnActivate or OnDeactivate when it differs from the last one
+    /// told of.
+    /// </summary>
+    protected void FollowCheck()
+    {
+        if (!abilityStarted)
         {
+            return;
+        }
+        CheckState();
+        if (active != announced)
+        {
+            announced = active;
             if (active)
             {
                 OnActivate();

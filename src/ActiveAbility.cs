@@ -4,7 +4,9 @@ using UnityEngine.UI;
 /// <summary>
 /// An ability fired on demand: by the player's button or by AI code calling Act. It is active
 /// when at least one activator asks for it and nothing holds it off; the player's button is shown
-/// only then.
+/// only then. What it needs comes as activators: itself or its kind for the ones usable at any
+/// time (jump, attack, howl), the food in reach (eat, grab), the water in the trigger (drink, which
+/// also needs its ray to hit the water).
 /// </summary>
 public abstract class ActiveAbility : Ability
 {
@@ -84,7 +86,12 @@ public abstract class ActiveAbility : Ability
         }
     }
 
+    /// <summary>
+    /// A state that hangs on more than the activators (Drink's ray down to the water) is followed
+    /// every frame the ability runs.
+    /// </summary>
     protected virtual void Update()
     {
+        FollowCheck();
     }
 }

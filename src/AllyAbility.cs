@@ -42,8 +42,6 @@ public class AllyAbility : PassiveAbility, IItemChecker
 		peacefulAbility = GetAbility<PeacefulAbility>();
 		attackAbility = GetAbility<AttackAbility>();
 		health = GetAbility<Health>();
-		// Death is subscribed here and again in SetAlly, so one death can call OnDeath twice.
-		health.Death += OnDeath;
 	}
 
 	private void OnDeath(Health health, string source)

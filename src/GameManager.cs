@@ -79,6 +79,12 @@ namespace GameCore
             if (settings != null)
             {
                 SoundManager.PlayMusic(isInGame ? settings.inGameMusic : settings.inMenuMusic);
+                // Nothing else hands the licence text to the settings panel.
+                SettingsManager panel = FindObjectOfType<SettingsManager>();
+                if (panel != null && panel.licensesText != null)
+                {
+                    panel.licensesText.text = settings.licensesText;
+                }
             }
             // The tutorial runs once, on the first game started.
             if (isInGame && tutorial != null && PlayerPrefs.GetInt("tutorialDone") == 0)

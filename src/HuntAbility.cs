@@ -314,11 +314,12 @@ public class HuntAbility : ActiveAbility
             nearBotTarget = null;
             Bot tempTarget = null;
             distance = -1;
-            // Scans only while nothing is carried, no dash is running and endurance covers a
-            // launch.
+            // Scans only while nothing is carried, no dash is running, endurance covers a launch
+            // and nothing but the hunt itself holds it off (a cub's age does).
             if (grabAbility.foodInMouth == null 
                 && !active
-                && endurance.Value >= enduranceCost)
+                && endurance.Value >= enduranceCost
+                && deactivators.TrueForAll(o => o == this))
             {
                 RaycastHit[] sphereCasts = Physics.SphereCastAll(animalTransform.position, huntRadius, vecUp, huntRadius, enemyMask);
                 foreach (var sc in sphereCasts)

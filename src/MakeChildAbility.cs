@@ -88,7 +88,25 @@ public class MakeChildAbility : ActiveAbility, IItemChecker
         Animal other = item.GetComponent<Animal>();
         AllyAbility female = other != null ? other.GetAbility<AllyAbility>() : null;
         ChildAbility child = other != null ? other.GetAbility<ChildAbility>() : null;
-        if (female != null && group.allies.Contains(female) && !female.iFuckedWithYou && (child == null || child.parent == null))
+        if (female != null && !female.iFuckedWithYou && (child == null || child.parent == null))
+        {
+            if (group.allies.Contains(female))
+            {
+                AddActivator(female);
+            }
+            else
+            {
+                // A stray recruited while in reach enters no more, so it is taken as it joins.
+                female.BecameAlly -= OnJoined;
+                female.BecameAlly += OnJoined;
+            }
+        }
+    }
+
+    private void OnJoined(AllyAbility female)
+    {
+        female.BecameAlly -= OnJoined;
+        if (trigger.collidedObjects.Contains(female.animal.gameObject))
         {
             AddActivator(female);
         }

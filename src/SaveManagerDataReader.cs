@@ -133,9 +133,7 @@ public class SaveManagerDataReader : MonoBehaviour
 
                 for (int l = 0; l < SaveManager.Instance.saveCell.Animals[i].skinsList.Count; l++)
                 {
-                    // Each skin gets its own list, but all skins of one animal share the same
-                    // AbilityTemplate objects.
-                    SaveManager.Instance.saveCell.Animals[i].skinsList[l].abilitiesList = new List<AbilityTemplate>(list2);
+                    SaveManager.Instance.saveCell.Animals[i].skinsList[l].abilitiesList = list2.ConvertAll(o => new AbilityTemplate(o.abilityName));
                     SaveManager.Instance.saveCell.Animals[i].skinsList[l].statsList = new List<AbilityTemplate>();
                     int value = SaveManager.Instance.saveCell.Animals[i].skinsList[l].minValue;
                     int count = abilitysList.Count;

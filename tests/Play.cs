@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,7 +24,7 @@ public static class Play
             Engine.RegisterScene("game", GameScene.Build);
         }
         CloudSheetReader.AddressFormat = server.AddressFormat;
-        Restart(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")), scene);
+        Open(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")), scene);
     }
 
     /// <summary>
@@ -31,7 +32,17 @@ public static class Play
     /// </summary>
     public static void Restart(string save, string scene = "menu")
     {
+        PlayerPrefs.Save();
+        Open(save, scene);
+    }
+
+    private static void Open(string save, string scene)
+    {
         Engine.Reset();
+        foreach (string axis in new[] { "Horizontal", "Vertical", "Forward" })
+        {
+            CrossPlatformInputManager.SetAxis(axis, 0f);
+        }
         Kit.Forget();
         Application.persistentDataPath = save;
         SceneManager.LoadScene(scene);

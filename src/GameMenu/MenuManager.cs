@@ -112,7 +112,7 @@ namespace GameMenu
             PlayerPrefs.SetInt("levelMax", LevelMax);
             if (!PlayerPrefs.HasKey("sound"))
             {
-                PlayerPrefs.SetInt("sound", 1);
+                PlayerPrefs.SetFloat("sound", 1f);
             }
             //Загрузка состояния
             for (int i = 0; i < SaveManager.Instance.saveCell.Animals.Count; i++)

@@ -44,7 +44,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame: Start for new scripts, the fixed steps that fit in the scaled time (FixedUpdate,
-        /// physics, WaitForFixedUpdate coroutines), Update, the other coroutines, then the destroys and
+        /// physics, WaitForFixedUpdate coroutines), Update, the other coroutines, LateUpdate, then the destroys and
         /// the scene load that are due.
         /// </summary>
         public static void Step(float deltaTime)
@@ -68,6 +68,7 @@ namespace UnityEngine
                 SendStarts();
                 Broadcast("Update");
                 ResumeCoroutines(false);
+                Broadcast("LateUpdate");
                 EndFrame();
             }
             finally

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Rigidbody, moved by Physics each fixed step (gravity, velocity, floor at y = 0).
+// Stand-in for the Unity engine: Rigidbody, moved by Physics each fixed step (gravity, velocity, floor at y = 0, out of static solids).
 namespace UnityEngine
 {
     public class Rigidbody : Component
@@ -8,6 +8,7 @@ namespace UnityEngine
         public bool isKinematic;
         public float mass = 1f;
         public RigidbodyConstraints constraints;
+        private const float Friction = 5f;
         private bool hasTarget;
         private Vector3 target;
 
@@ -35,6 +36,12 @@ namespace UnityEngine
                     lift = System.MathF.Max(lift, p.y - c.Bottom);
                 }
             }
+            // A moved body still carries its velocity, so a walking animal jumps and falls.
+            if (hasTarget)
+            {
+                p = target;
+                hasTarget = false;
+            }
             if (!isKinematic)
             {
                 if (useGravity)
@@ -47,17 +54,47 @@ namespace UnityEngine
                     (constraints & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : velocity.z);
                 p = p + velocity * step;
             }
-            if (hasTarget)
-            {
-                p = target;
-                hasTarget = false;
-            }
             if (!isKinematic && p.y < lift)
             {
+                // On the floor it stops falling, and friction slows its sliding.
                 p.y = lift;
-                velocity.y = System.MathF.Max(velocity.y, 0f);
+                float keep = System.MathF.Max(1f - Friction * step, 0f);
+                velocity = new Vector3(velocity.x * keep, System.MathF.Max(velocity.y, 0f), velocity.z * keep);
             }
             transform.position = p;
+            if (!isKinematic)
+            {
+                PushOut();
+            }
+        }
+
+        // A body does not stay inside the static world: it leaves each solid collider that moves
+        // with no body of its own the shortest way.
+        private void PushOut()
+        {
+            foreach (Collider own in GetComponentsInChildren<Collider>())
+            {
+                if (!own.enabled || own.isTrigger || own.attachedRigidbody != this)
+                {
+                    continue;
+                }
+                foreach (Collider other in Object.FindObjectsOfType<Collider>())
+                {
+                    if (!other.enabled || other.isTrigger || other.Body != null)
+                    {
+                        continue;
+                    }
+                    float gap = PhysicsGeometry.Gap(own, other, out _, out _, out Vector3 normal);
+                    if (gap < 0f)
+                    {
+                        transform.position = transform.position - normal * gap;
+                        if (PhysicsGeometry.Dot(velocity, normal) < 0f)
+                        {
+                            velocity = velocity - normal * PhysicsGeometry.Dot(velocity, normal);
+                        }
+                    }
+                }
+            }
         }
     }
 }

@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityStandardAssets.CrossPlatformInput;
+using Xunit;
+
+public class HudTests
+{
+    private static void StartGame()
+    {
+        foreach (string axis in new[] { "Horizontal", "Vertical", "Forward" })
+        {
+            CrossPlatformInputManager.SetAxis(axis, 0f);
+        }
+        Play.Start();
+        Play.Type("click Missions", "wait 6", "click Next", "click Next", "click Next");
+    }
+
+    [Fact]
+    public void AdsAndAnalyticsHearTheShopTheHitsAndTheDeath()
+    {
+        StartGame();
+        SaveManager.Instance.saveCell.MONEY = 1000;
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            Play.Type("click ShopButton", "click AgesTab", "click BuyAge", "click AbilitiesTab", "click UpgradeAttack", "click CloseShop");
+            Ability bite = UnityEngine.Object.FindObjectsOfType<AttackAbility>().First(a => !a.playerAbility);
+            Health health = Player.Instance.GetAbility<Health>();
+            health.ApplyDamage(bite, "bitten", 1f, true, true);
+            health.ApplyDamage(bite, "bitten", 1000f, true, true);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        string log = output.ToString();
+        Assert.Contains("AppMetrica: event Shop", log);
+        Assert.Contains("AppMetrica: event Buy Item = Age Young", log);
+        Assert.Contains("AppMetrica: event Upgrade AttackAbility = 1", log);
+        Assert.Contains("AppMetrica: event Close Shop", log);
+        Assert.Contains("UnityAds: hold interval ads for 10 s", log);
+        Assert.Contains("AppMetrica: event Death = bitten", log);
+        Assert.Contains("UnityAds: show lose", log);
+    }
+
+    [Fact]
+    public void CameraFollowsWithDampingAndStopsShortOfAWall()
+    {
+        StartGame();
+        Transform camera = Camera.main.transform;
+        Transform target = camera.GetComponent<SmoothFollow>().target;
+        Play.Type("axis Forward 1", "wait 0.3");
+        Assert.True(Vector3.Distance(camera.position, target.position) > 0.1f);
+        Play.Type("axis Forward 0", "wait 2");
+        Assert.True(Vector3.Distance(camera.position, target.position) < 0.05f);
+        Assert.True(Quaternion.Angle(camera.rotation, target.rotation) < 1f);
+
+        Player.Instance.transform.position = new Vector3(-9f, 0f, 10f);
+        Player.Instance.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        Play.Type("wait 2");
+        Assert.True(target.position.x < -9.5f);
+        Assert.True(camera.position.x > -9.5f);
+    }
+
+    [Fact]
+    public void StatBarsEaseAndPulseUnderAQuarter()
+    {
+        StartGame();
+        StatBar health = Play.Get<StatBar>("HealthBar");
+        StatBar endurance = Play.Get<StatBar>("EnduranceBar");
+        Player.Instance.GetAbility<Health>().Value = Player.Instance.GetAbility<Health>().maxValue * 0.2f;
+        Player.Instance.GetAbility<Endurance>().Value = Player.Instance.GetAbility<Endurance>().maxValue * 0.5f;
+        Play.Type("wait 0.1");
+        Assert.InRange(health.bar.rectTransform.sizeDelta.x, 30f, 95f);
+        Assert.InRange(endurance.bar.fillAmount, 0.6f, 0.98f);
+        Play.Type("wait 2");
+        Assert.Equal(health.fillAmount * 100f, health.bar.rectTransform.sizeDelta.x, 1f);
+        Assert.Equal(endurance.fillAmount, endurance.bar.fillAmount, 0.05f);
+        float alpha = health.fader.color.a;
+        Play.Type("wait 1");
+        Assert.NotEqual(alpha, health.fader.color.a);
+        Assert.InRange(Mathf.Min(alpha, health.fader.color.a), 0.5f, 0.99f);
+        Assert.Equal(1f, endurance.fader.color.a);
+    }
+
+    [Fact]
+    public void ScrollViewStepsAndFadesItsBorders()
+    {
+        StartGame();
+        Play.Type("click ShopButton", "click AbilitiesTab", "click ScrollRight");
+        ScrollRect scroll = Play.Get<ScrollRect>("AbilitiesScroll");
+        float step = 3f / scroll.content.GetChild(0).childCount;
+        Assert.InRange(scroll.horizontalNormalizedPosition, 0.01f, step - 0.01f);
+        Play.Type("wait 0.5");
+        Assert.Equal(step, scroll.horizontalNormalizedPosition, 0.011f);
+        Assert.Equal(0f, Play.Get<Image>("TopBorder").color.a);
+        Assert.Equal(1f, Play.Get<Image>("BottomBorder").color.a);
+        scroll.verticalNormalizedPosition = 0f;
+        Assert.Equal(1f, Play.Get<Image>("TopBorder").color.a);
+        Assert.Equal(0f, Play.Get<Image>("BottomBorder").color.a);
+        Play.Type("click ScrollLeft", "wait 0.5");
+        Assert.Equal(0f, scroll.horizontalNormalizedPosition, 0.011f);
+    }
+
+    [Fact]
+    public void ForwardAndBackButtonsDriveTheForwardAxis()
+    {
+        StartGame();
+        ControlsButton forward = Play.Get<ControlsButton>("Controls/Forward");
+        ControlsButton back = Play.Get<ControlsButton>("Controls/Back");
+        float z = Player.Instance.transform.position.z;
+        forward.OnPointerDown(new PointerEventData());
+        Assert.Equal(1f, CrossPlatformInputManager.GetAxis("Forward"));
+        Play.Type("wait 1");
+        Assert.True(Player.Instance.transform.position.z > z + 1f);
+        // Letting go of forward while the back button is shown walks back.
+        forward.OnPointerUp(new PointerEventData());
+        Assert.Equal(-1f, CrossPlatformInputManager.GetAxis("Forward"));
+        back.OnPointerUp(new PointerEventData());
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Forward"));
+        back.OnPointerEnter(new PointerEventData());
+        Assert.Equal(-1f, CrossPlatformInputManager.GetAxis("Forward"));
+        back.OnPointerExit(new PointerEventData());
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Forward"));
+    }
+}
