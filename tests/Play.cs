@@ -39,6 +39,7 @@ public static class Play
     private static void Open(string save, string scene)
     {
         Engine.Reset();
+        UnityEngine.Random.InitState(1);
         foreach (string axis in new[] { "Horizontal", "Vertical", "Forward" })
         {
             CrossPlatformInputManager.SetAxis(axis, 0f);

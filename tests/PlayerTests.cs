@@ -19,7 +19,6 @@ public class PlayerTests
     private static void Game(params string[] menu)
     {
         Play.Type("axis Forward 0", "axis Horizontal 0", "axis Vertical 0");
-        Random.InitState(8);
         Play.Type(menu);
         Play.Type("click Missions", "wait 6", "click Next", "click Next", "click Next", "wait 0.5");
     }
@@ -171,7 +170,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void EatsTheBerriesInReachAndGrabsTheMeat()
+    public void EatsTheBerriesInReachWithTheProgressShown()
     {
         Play.Start();
         Game();

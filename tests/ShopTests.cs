@@ -182,8 +182,6 @@ public class ShopTests
         Assert.Equal(0, PlayerPrefs.GetInt("Customizable_AgeAbility_selected"));
         Assert.Equal(0.6f, Player.Instance.transform.localScale.x, 3);
 
-        // Quit (the host saves PlayerPrefs) and start again.
-        PlayerPrefs.Save();
         Play.Restart(Application.persistentDataPath);
         Play.Type("click ShopButton", "click AgesTab");
         Assert.Equal("Cub Young Adult", Names());
