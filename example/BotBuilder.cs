@@ -98,6 +98,7 @@ public static class BotBuilder
         Health stat = Kit.Ab<Health>(go, "Health");
         stat.maxValue = stat.baseStats = health;
         stat.bodyLifeTime = 60f;
+        Kit.Ab<HealthBarAbility>(go).transform.localPosition = new Vector3(0f, 1.6f, 0f);
         Kit.Ab<PathFindAbility>(go);
         MoveAbility move = Kit.Ab<MoveAbility>(go, "Move");
         move.moveSpeed = speed;

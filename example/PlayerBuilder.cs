@@ -93,7 +93,7 @@ public static class PlayerBuilder
         Active(Kit.Ab<HowlAbility>(go, "Howl"), hud, "Howl", 20f);
         SuperAttackAbility super = Active(Kit.Ab<SuperAttackAbility>(go, "SuperAttack"), hud, "SuperAttack", 5f);
         BreakAbility smash = Kit.Ab<BreakAbility>(go, "Break");
-        Kit.Ab<HealthBarAbility>(go);
+        Kit.Ab<HealthBarAbility>(go).transform.localPosition = new Vector3(0f, 1.8f, 0f);
 
         EatAbility eat = Active(Kit.Ab<EatAbility>(go, "Eat"), hud, "Eat", 0f);
         eat.trigger = trigger;
@@ -147,6 +147,8 @@ public static class PlayerBuilder
             Kit.Btn("Climb", hud, changer, nameof(ChangeMoveTypeAbility.ChangeMoveType), wall);
             Kit.Btn("Walk", hud, changer, nameof(ChangeMoveTypeAbility.ChangeMoveType), move);
             wall.buttonFall = Kit.Btn("Fall", hud, wall, nameof(WallMoveAbility.FallOff)).gameObject;
+            // Hidden until the animal is on a steep wall.
+            wall.buttonFall.SetActive(false);
         }
         return player;
     }

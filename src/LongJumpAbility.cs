@@ -72,6 +72,11 @@ public class LongJumpAbility : ActiveAbility
         lastOffset = Vector3.zero;
         inAir = true;
         animal.useGravity = false;
+        // The arc alone carries the body: a velocity left from walking would add to the reach.
+        if (animal.rb != null)
+        {
+            animal.rb.velocity = Vector3.zero;
+        }
         if (move != null)
         {
             move.AddDeactivator(this);
@@ -99,7 +104,8 @@ public class LongJumpAbility : ActiveAbility
         }
         else if (animal.rb != null)
         {
-            animal.rb.MovePosition(animal.animalTransform.position + step);
+            // Set at once: a step pending till the next physics step would be lost to the walk's on landing.
+            animal.rb.position += step;
         }
         else
         {

@@ -180,7 +180,7 @@ public class WallMoveAbility : BaseMoveAbility
 	{
 		falling = false;
 		if (fallCoroutine != null) StopCoroutine(fallCoroutine);
-        animal.rb.useGravity = false;
+        animal.useGravity = false;
 	}
 
 
@@ -193,7 +193,7 @@ public class WallMoveAbility : BaseMoveAbility
 		animal.animalTransform.Translate(Vector3.up * 0.1f);                          //Поднимаю анимала в случае, если он тупо ниже нужного уровня
 		animal.animalTransform.eulerAngles = animal.animalTransform.eulerAngles.Y();
 
-		animal.rb.useGravity = true;
+		animal.useGravity = true;
 
 		// Runs until a collision clears falling.
 		while (falling)
@@ -201,7 +201,7 @@ public class WallMoveAbility : BaseMoveAbility
 			animal.animalTransform.eulerAngles = animal.animalTransform.eulerAngles.YZ();
 			yield return 0;
 		}
-		animal.rb.useGravity = false;
+		animal.useGravity = false;
 	}
 
 	protected override void CastPlayerJoystick()

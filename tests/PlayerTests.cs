@@ -54,7 +54,8 @@ public class PlayerTests
     public void WalksJumpsLongJumpsAndHowls()
     {
         Play.Start();
-        Game();
+        GameManager.Instance.AddMoney(150);
+        Game("click ShopButton", "click AbilitiesTab", "click UpgradeFlightDistance", "click CloseShop");
         Play.Type("axis Forward 1", "wait 1", "axis Forward 0");
         Assert.InRange(At.z, 2f, 3f);
         Play.Type("click Jump", "wait 0.2");
@@ -66,7 +67,8 @@ public class PlayerTests
         Assert.True(At.y > 1.5f, "long jump " + At);
         Assert.InRange(Stat<Endurance>(), 65f, 75f);
         Play.Type("wait 1");
-        Assert.True(At.z - z > 5.5f, "long jump reach " + (At.z - z));
+        // FlightDistance at level 1 gives the reach, whatever the body carried from walking.
+        Assert.InRange(At.z - z, 6.98f, 7.02f);
         Play.Type("click Howl");
         Assert.Equal(100f, Stat<Endurance>());
         Assert.False(Usable("Howl"));
@@ -187,5 +189,60 @@ public class PlayerTests
         Play.Type("wait 1.5");
         Assert.True(berries == null);
         Assert.False(Shown("Eat"));
+    }
+
+    [Fact]
+    public void ClimbsTheWallWithTheFallButtonShownAndWalksBackDown()
+    {
+        Play.Start();
+        Game();
+        Assert.False(Shown("Fall"));
+        Play.Type("axis Horizontal -1", "wait 0.75", "axis Horizontal 0", "axis Forward 1", "wait 3", "axis Forward 0");
+        Play.Type("axis Horizontal 1", "wait 0.75", "axis Horizontal 0", "axis Forward 1", "wait 4", "axis Forward 0");
+        Play.Type("axis Horizontal -1", "wait 0.75", "axis Horizontal 0", "click Climb", "axis Vertical 1", "wait 3", "axis Vertical 0");
+        Assert.True(At.y > 2.5f && At.x < -9f, "up the wall " + At);
+        Assert.True(Usable("Fall"));
+        Assert.True(Stat<Endurance>() < 100f);
+        Play.Type("click Walk", "wait 2");
+        Assert.True(At.y < 0.6f, "down " + At);
+    }
+
+    [Fact]
+    public void AngryAnimalsShowHealthBarsThatFollowTheirHealth()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_ANGRY", "1");
+        try
+        {
+            Play.Start();
+            Game();
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_ANGRY", null);
+        }
+        Image bar = Play.Get<Image>("Player/HealthBarAbility/HealthBarCanvas(Clone)/Frame/Bar");
+        Assert.Equal(1f, bar.fillAmount, 2);
+        Assert.NotNull(Program.Find("Deer").GetComponentInChildren<HealthBarAbility>().GetComponentInChildren<Canvas>());
+        Me.GetAbility<Health>().ApplyDamage(null, "bitten", 30f);
+        Play.Type("wait 2");
+        Assert.InRange(bar.fillAmount, 0.5f, 0.6f);
+        // Out of that mode no bar is made.
+        Play.Start();
+        Game();
+        Assert.Null(Program.Find("Player/HealthBarAbility/HealthBarCanvas(Clone)"));
+    }
+
+    [Fact]
+    public void GrowsThroughTheAgesToTheElderWithItsMaterial()
+    {
+        Play.Start();
+        GameManager.Instance.AddMoney(250 + 500 + 750);
+        Game("click ShopButton", "click AgesTab", "click BuyAge", "click BuyAge", "click BuyAge", "click CloseShop");
+        Assert.Equal(1.1f, Me.transform.localScale.x, 3);
+        Assert.Equal(1.2f, Me.GetAbility<AttackAbility>().damageMultiplier, 3);
+        Assert.Equal(120f, Me.GetAbility<Health>().maxValue, 2);
+        Assert.DoesNotContain(Me.GetAbility<AgeAbility>(), Me.GetAbility<HuntAbility>().deactivators);
+        Assert.Contains(Me.GetAbility<AgeAbility>(), Me.GetAbility<CustomizeMaterialAbility>().deactivators);
+        Assert.Equal("Elder", Program.Find("Player/WolfModel").GetComponent<Renderer>().sharedMaterial.name);
     }
 }

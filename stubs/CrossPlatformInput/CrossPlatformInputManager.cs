@@ -52,7 +52,6 @@ namespace UnityStandardAssets.CrossPlatformInput
         public class VirtualAxis
         {
             public string name { get; private set; }
-            public bool matchWithInputManager { get; private set; }
             private float value;
 
             public VirtualAxis(string name) : this(name, true)
@@ -62,7 +61,6 @@ namespace UnityStandardAssets.CrossPlatformInput
             public VirtualAxis(string name, bool matchToInputSettings)
             {
                 this.name = name;
-                matchWithInputManager = matchToInputSettings;
             }
 
             public float GetValue

@@ -9,7 +9,6 @@ namespace UnityEngine
         [System.NonSerialized]
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
-        public float speed = 1f;
         public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
 
         public bool isInitialized
@@ -46,11 +45,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             parameters[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return Get<int>(name);
         }
 
         public void SetTrigger(string name)

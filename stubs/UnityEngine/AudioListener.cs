@@ -1,8 +1,7 @@
-// Stand-in for the Unity engine: the ears of the scene, with the global volume.
+// Stand-in for the Unity engine: the ears of the scene.
 namespace UnityEngine
 {
     public class AudioListener : Behaviour
     {
-        public static float volume = 1f;
     }
 }

@@ -32,17 +32,6 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
         /// <summary>
-        /// Makes an object a prefab: it and its children stay out of the scene (no messages, not
-        /// found, kept across scene loads), and Instantiate copies it into the scene.
-        /// </summary>
-        public static void MarkPrefab(GameObject prefab)
-        {
-            var wasLive = IsLive(prefab);
-            prefab.isPrefab = true;
-            LiveChanged(prefab, wasLive);
-        }
-
-        /// <summary>
         /// Runs one frame: Start for new scripts, the fixed steps that fit in the scaled time (FixedUpdate,
         /// physics, WaitForFixedUpdate coroutines), Update, the other coroutines, LateUpdate, then the destroys and
         /// the scene load that are due.
@@ -118,7 +107,7 @@ namespace UnityEngine
         private static void LoadNow(string name)
         {
             foreach (var go in objects.ToArray())
-                if (!go.destroyed && go.transform.parentValue is null && !go.keptOnLoad && !go.isPrefab)
+                if (!go.destroyed && go.transform.parentValue is null && !go.keptOnLoad)
                     DestroyNow(go);
             activeScene = name;
             suspended++;
@@ -151,13 +140,13 @@ namespace UnityEngine
             }
         }
 
-        // An object takes part in the scene: it and its parents are active, and none is a prefab.
+        // An object takes part in the scene: it and its parents are active.
         internal static bool IsLive(GameObject go)
         {
             if (go is null || go.destroyed)
                 return false;
             for (var t = go.transform; t is not null; t = t.parentValue)
-                if (!t.owner.activeSelfValue || t.owner.isPrefab)
+                if (!t.owner.activeSelfValue)
                     return false;
             return true;
         }

@@ -10,7 +10,6 @@ namespace UnityEngine
         internal Transform transformValue;
         internal bool activeSelfValue = true;
         internal bool keptOnLoad;
-        internal bool isPrefab;
 
         public GameObject(string name, params Type[] components) : this(name, typeof(Transform))
         {
@@ -47,9 +46,6 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("Use activeSelf, activeInHierarchy or SetActive.")]
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
-
         public void SetActive(bool value)
         {
             if (activeSelfValue == value)
@@ -58,8 +54,6 @@ namespace UnityEngine
             activeSelfValue = value;
             Engine.LiveChanged(this, wasLive);
         }
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public T AddComponent<T>() where T : Component
         {
@@ -113,15 +107,6 @@ namespace UnityEngine
         }
 
         public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
-
-        public T[] GetComponents<T>()
-        {
-            var found = new List<T>();
-            foreach (var component in components)
-                if (component is T match)
-                    found.Add(match);
-            return found.ToArray();
-        }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {

@@ -8,12 +8,6 @@ namespace UnityEngine
 
         private int mask;
 
-        public int value
-        {
-            get => mask;
-            set => mask = value;
-        }
-
         public static implicit operator int(LayerMask layerMask) => layerMask.mask;
 
         public static implicit operator LayerMask(int value) => new LayerMask { mask = value };
@@ -21,11 +15,6 @@ namespace UnityEngine
         public static int NameToLayer(string layerName)
         {
             return string.IsNullOrEmpty(layerName) ? -1 : System.Array.IndexOf(names, layerName);
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < names.Length ? names[layer] : "";
         }
 
         public static int GetMask(params string[] layerNames)

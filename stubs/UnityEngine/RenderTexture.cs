@@ -3,13 +3,8 @@ namespace UnityEngine
 {
     public class RenderTexture : Texture
     {
-        public int depth;
-
         public RenderTexture(int width, int height, int depth)
         {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
         }
     }
 }

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
-
         Material shared;
 
         public Material sharedMaterial

@@ -1,10 +1,8 @@
-// Stand-in for the Unity engine: a texture, reduced to its size and filter mode.
+// Stand-in for the Unity engine: a texture, reduced to its filter mode.
 namespace UnityEngine
 {
     public class Texture : Object
     {
-        public int width;
-        public int height;
         public FilterMode filterMode = FilterMode.Bilinear;
     }
 }

@@ -111,8 +111,6 @@ namespace UnityEngine
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             var direction = worldPosition - position;

@@ -3,15 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
-        public Vector2 position;
-        public int pointerId;
-        public InputButton button;
     }
 }

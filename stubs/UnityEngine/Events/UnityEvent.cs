@@ -20,11 +20,6 @@ namespace UnityEngine.Events
             listeners.RemoveAll(listener => listener.Equals(call));
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction listener in listeners.ToArray())
