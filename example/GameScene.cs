@@ -114,7 +114,7 @@ public static class GameScene
         {
             new[] { TaskType.Eat, TaskType.Scout },
             new[] { TaskType.KillPeacefulAnimal, TaskType.EatMeat },
-            new[] { TaskType.FindFemale, TaskType.Destroy, TaskType.KillPredator },
+            new[] { TaskType.FindFemale, TaskType.Destroy, TaskType.KillPredator, TaskType.GrowUp },
             new[] { TaskType.KillBoss, TaskType.EatMeat }
         };
         for (int i = 0; i < count; i++)

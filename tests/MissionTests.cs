@@ -57,6 +57,14 @@ public class MissionTests
         Assert.Equal(0, PlayerPrefs.GetInt("Mission_Mission1_currentTask0"));
         Assert.Equal(GameManager.GameState.Game, GameManager.Instance.state);
         Assert.Equal(750, SaveManager.Instance.saveCell.MONEY);
+        // The adult's mission ends in growing up to the elder.
+        Mission.Progress(TaskType.FindFemale, 1);
+        Play.Get<Destroyable>("Rock").Health -= 100f;
+        Mission.Progress(TaskType.KillPredator, 1);
+        Assert.Equal(TaskType.GrowUp, MissionManager.Instance.currentMission.tasks[3].type);
+        Assert.Equal(3, MissionManager.Instance.currentMission.currentTask);
+        Play.Type("click ShopButton", "click AgesTab", "click BuyAge");
+        Assert.Equal(GameManager.GameState.Win, GameManager.Instance.state);
     }
 
     [Fact]
