@@ -16,7 +16,7 @@ public static class PlayerBuilder
         go.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
         CapsuleCollider body = go.GetComponent<CapsuleCollider>();
         body.center = new Vector3(0f, 0.6f, 0f);
-        body.radius = 0.4f;
+        body.radius = 0.6f;
         body.height = 1.6f;
         body.direction = 2;
         Player player = go.AddComponent<Player>();

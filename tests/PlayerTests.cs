@@ -96,7 +96,7 @@ public class PlayerTests
         Assert.False(Shown("Land"));
         Assert.False(Shown("Drink"));
         Play.Type("axis Vertical -1", "axis Forward 1", "wait 3.5", "axis Forward 0", "wait 1", "axis Vertical 0");
-        Assert.True(At.z > 32f && At.y < 0.1f, "over the shore " + At);
+        Assert.True(At.z > 32f && At.y < 0.2f, "over the shore " + At);
         Assert.True(Shown("Land"));
         Play.Type("click Land", "axis Horizontal 1", "wait 1.5", "axis Horizontal 0", "axis Forward 1", "wait 2", "axis Forward 0", "wait 0.5");
         Assert.InRange(At.z, 20f, 30f);
@@ -205,6 +205,15 @@ public class PlayerTests
         Assert.True(Stat<Endurance>() < 100f);
         Play.Type("click Walk", "wait 2");
         Assert.True(At.y < 0.6f, "down " + At);
+        // Up again and off: it drops clear of the wall, the ground ends the fall, and it walks on.
+        Play.Type("click Climb", "axis Vertical 1", "wait 1.5", "axis Vertical 0");
+        Assert.True(At.y > 2.5f, "up again " + At);
+        Play.Type("click Fall", "wait 1.5");
+        Assert.True(At.y < 0.05f, "fallen " + At);
+        Assert.False(Me.useGravity);
+        Play.Type("click Walk", "axis Forward 1", "wait 1", "axis Forward 0");
+        Assert.True(Me.GetAbility<MoveAbility>().active);
+        Assert.True(At.z < 7.5f, "walked on " + At);
     }
 
     [Fact]

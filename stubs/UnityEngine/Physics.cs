@@ -6,7 +6,7 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5;
-        private const float Skin = 0.01f;
+        internal const float Skin = 0.01f;
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers = true;
@@ -90,7 +90,8 @@ namespace UnityEngine
             return hits;
         }
 
-        // One fixed step: moves the Rigidbodies, then reports the trigger and collision pairs that began, go on or ended.
+        // One fixed step: moves the Rigidbodies, finds the touching pairs, pushes the bodies out of the static world, then
+        // reports the trigger and collision pairs that began, go on or ended.
         // Pairs meet only when at least one side belongs to a Rigidbody or CharacterController, and never within one body.
         // A pair whose collider was destroyed is dropped without a message; one that was disabled or deactivated gets
         // its Exit on the sides still active.
@@ -127,6 +128,10 @@ namespace UnityEngine
                         contacts.Add((colliders[i], colliders[j], (pi + pj) * 0.5f, n));
                     }
                 }
+            }
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+            {
+                body.PushOut();
             }
             Dictionary<(Collider, Collider), bool> before = touching;
             touching = now;

@@ -62,16 +62,16 @@ namespace UnityEngine
                 velocity = new Vector3(velocity.x * keep, System.MathF.Max(velocity.y, 0f), velocity.z * keep);
             }
             transform.position = p;
-            if (!isKinematic)
-            {
-                PushOut();
-            }
         }
 
-        // A body does not stay inside the static world: it leaves each solid collider that moves
-        // with no body of its own the shortest way.
-        private void PushOut()
+        // A body does not stay inside the static world: after the step's contacts it leaves each solid
+        // collider that moves with no body of its own the shortest way, to just beyond touching distance.
+        internal void PushOut()
         {
+            if (isKinematic)
+            {
+                return;
+            }
             foreach (Collider own in GetComponentsInChildren<Collider>())
             {
                 if (!own.enabled || own.isTrigger || own.attachedRigidbody != this)
@@ -87,7 +87,7 @@ namespace UnityEngine
                     float gap = PhysicsGeometry.Gap(own, other, out _, out _, out Vector3 normal);
                     if (gap < 0f)
                     {
-                        transform.position = transform.position - normal * gap;
+                        transform.position = transform.position - normal * (gap - 2f * Physics.Skin);
                         if (PhysicsGeometry.Dot(velocity, normal) < 0f)
                         {
                             velocity = velocity - normal * PhysicsGeometry.Dot(velocity, normal);
