@@ -163,7 +163,7 @@ public class AllyAbility : PassiveAbility, IItemChecker
 	// this one's.
 	public void SetAlly(Animal animal)
 	{
-		BotManager.Instance.RemoveBot(animal as Bot);
+		BotManager.Instance.RemoveBot(this.animal as Bot);
 		if (pathFindAbility != null)
 		{
 			pathFindAbility.SetTagAvailability("home", true);

@@ -52,6 +52,22 @@ public class BotTests
     }
 
     [Fact]
+    public void ARecruitedForestWolfLeavesItsArea()
+    {
+        Player player = EnterGame();
+        Object.Destroy(Program.Find("Strays"));
+        Bot wolf = Area("Forest").First(b => b.name == "Wolf(Clone)");
+        wolf.transform.position = new Vector3(0f, 0f, 1.5f);
+        Play.Type("wait 0.5", "click Recruit", "wait 0.2");
+        Assert.True(wolf.GetAbility<AllyAbility>().isAlly);
+
+        // Left far behind, an area's bot is dropped; the ally is not the area's any more.
+        player.transform.position = new Vector3(-120f, 0f, -120f);
+        Play.Type("wait 3");
+        Assert.True(wolf != null);
+    }
+
+    [Fact]
     public void WithoutTheLegendAllyBotsGetTheYellowFallbackMark()
     {
         Player player = EnterGame();
