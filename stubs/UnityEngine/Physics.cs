@@ -97,7 +97,8 @@ namespace UnityEngine
         // its Exit on the sides still active.
         internal static void Simulate(float step)
         {
-            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+            Rigidbody[] rigidbodies = Object.FindObjectsOfType<Rigidbody>();
+            foreach (Rigidbody body in rigidbodies)
             {
                 body.Step(step);
             }
@@ -129,7 +130,7 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+            foreach (Rigidbody body in rigidbodies)
             {
                 body.PushOut();
             }
