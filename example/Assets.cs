@@ -22,6 +22,17 @@ public class Assets
 
     public readonly Material elderMaterial = new Material { name = "Elder" };
 
+    /// <summary>
+    /// One set for the run, as the engine keeps an asset: what the menu sets on the kinds is there
+    /// in the game scene. Null until the first scene loads, and again for a new start.
+    /// </summary>
+    public static Assets Loaded;
+
+    public static Assets Load()
+    {
+        return Loaded ?? (Loaded = new Assets());
+    }
+
     public Assets()
     {
         settings.cloudId = "balance";
@@ -33,9 +44,9 @@ public class Assets
 
         string[][] abilities =
         {
-            new[] { "ATTACK", "HUNT", "HOWL", "SIZEOFPACK", "SPAWNALLIES", "ALLYATTACK", "ALLYHEALTH", "FLIGHTSPEED", "FLIGHTDISTANCE" },
-            new[] { "ATTACK", "HUNT", "SUPERATTACK", "BREAK", "FLIGHTSPEED", "FLIGHTDISTANCE" },
-            new[] { "ATTACK", "HOWL", "SUPERATTACK", "BREAK", "FLIGHTSPEED", "FLIGHTDISTANCE" }
+            new[] { "ATTACK", "HUNT", "HOWL", "SIZEOFPACK", "SPAWNALLIES", "ALLYATTACK", "ALLYHEALTH", "FLIGHTSPEED", "FLIGHTDISTANCE", "GROUP" },
+            new[] { "ATTACK", "HUNT", "SUPERATTACK", "BREAK", "FLIGHTSPEED", "FLIGHTDISTANCE", "GROUP" },
+            new[] { "ATTACK", "HOWL", "SUPERATTACK", "BREAK", "FLIGHTSPEED", "FLIGHTDISTANCE", "GROUP" }
         };
         for (int i = 0; i < Animals.Length; i++)
         {

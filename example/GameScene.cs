@@ -12,7 +12,7 @@ public static class GameScene
     public static void Build()
     {
         Kit.Forget();
-        Assets assets = new Assets();
+        Assets assets = Assets.Load();
         Services services = Services.Build(assets);
         GamePrefabs prefabs = services.prefabs;
         GameObject holder = services.holder;

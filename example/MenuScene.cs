@@ -16,7 +16,7 @@ public static class MenuScene
     public static void Build()
     {
         Kit.Forget();
-        Assets assets = new Assets();
+        Assets assets = Assets.Load();
         Services services = Services.Build(assets);
 
         GameObject cameraObject = Kit.Obj("Main Camera", null, typeof(Camera), typeof(AudioListener));

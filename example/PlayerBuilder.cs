@@ -50,11 +50,12 @@ public static class PlayerBuilder
         // A cub, as the save starts; the shop's mannequins copy it (-1 would give each a random age).
         age.selected = 0;
 
-        Stat(Kit.Ab<Health>(go, "Health"), 100f, 1f, hud, "HealthBar");
-        Stat(Kit.Ab<Endurance>(go, "Endurance"), 100f, 5f, hud, "EnduranceBar");
-        Stat(Kit.Ab<Satiety>(go, "Satiety"), 100f, -0.5f, hud, "SatietyBar");
-        Stat(Kit.Ab<Venom>(go, "Venom"), 50f, 0f, hud, null);
-        Stat(Kit.Ab<WaterStat>(go, "Water"), 100f, -0.5f, hud, "WaterBar");
+        // The shop's upgrade rows raise health, endurance and satiety by 10 a level.
+        Stat(Kit.Ab<Health>(go, "Health"), 100f, 10f, 1f, hud, "HealthBar");
+        Stat(Kit.Ab<Endurance>(go, "Endurance"), 100f, 10f, 5f, hud, "EnduranceBar");
+        Stat(Kit.Ab<Satiety>(go, "Satiety"), 100f, 10f, -0.5f, hud, "SatietyBar");
+        Stat(Kit.Ab<Venom>(go, "Venom"), 50f, 0f, 0f, hud, null);
+        Stat(Kit.Ab<WaterStat>(go, "Water"), 100f, 0f, -0.5f, hud, "WaterBar");
 
         Kit.Ab<ChangeMoveTypeAbility>(go);
         Kit.Ab<PathFindAbility>(go);
@@ -153,9 +154,10 @@ public static class PlayerBuilder
         return player;
     }
 
-    private static void Stat(Stat stat, float max, float regeneration, Transform hud, string bar)
+    private static void Stat(Stat stat, float max, float perLevel, float regeneration, Transform hud, string bar)
     {
         stat.maxValue = stat.baseStats = max;
+        stat.perLevelBonus = perLevel;
         stat.regeneration = regeneration;
         if (hud != null && bar != null)
         {

@@ -144,6 +144,7 @@ public static class ShopBuilder
         Row(grid, "AllyHealth", nameof(AllyHealthAbility));
         Row(grid, "FlightSpeed", nameof(FlightSpeedAbility));
         Row(grid, "FlightDistance", nameof(FlightDistanceAbility));
+        Row(grid, "Group", nameof(GetAllysAbility));
         Row(grid, "Health", nameof(Health));
         Row(grid, "Endurance", nameof(Endurance));
         Row(grid, "Satiety", nameof(Satiety));

@@ -50,6 +50,11 @@ public class FamilyTests
         Assert.Single(group.allies);
         Assert.Equal("Upgrade your group ability in shop to get more animals!", Play.Get<UnityEngine.UI.Text>("Info").text);
         Assert.False(Play.Get<Bot>("Wolf").GetAbility<AllyAbility>().isAlly);
+        // A group level in the shop makes room for one more.
+        GameManager.Instance.AddMoney(300);
+        Play.Type("click ShopButton", "click AbilitiesTab", "click UpgradeGroup", "click CloseShop", "click Recruit", "wait 0.2");
+        Assert.Equal(2, group.allies.Count);
+        Assert.Equal(2, PlayerPrefs.GetInt("alliesCount0"));
     }
 
     [Fact]

@@ -45,6 +45,7 @@ public static class Play
             CrossPlatformInputManager.SetAxis(axis, 0f);
         }
         Kit.Forget();
+        Assets.Loaded = null;
         Application.persistentDataPath = save;
         SceneManager.LoadScene(scene);
         Program.Step(1);

@@ -45,9 +45,20 @@ public class PlayerTests
         Assert.Equal(1, attack.level);
         Assert.Equal(attack.perLevelDamage[1], attack.damage);
         Assert.Equal(0.6f, attack.damageMultiplier, 3);
-        Assert.Equal(60f, Me.GetAbility<Health>().maxValue, 2);
+        // The bear's kind gives 1.5 times the health, the cub's age 0.6 of that.
+        Assert.Equal(100f * 1.5f * 0.6f, Me.GetAbility<Health>().maxValue, 2);
         Assert.Equal(0.6f, Me.transform.localScale.x, 3);
         Assert.Equal(new Vector3(0f, 0.75f, -1.8f), Me.transform.Find("CameraTarget").localPosition);
+    }
+
+    [Fact]
+    public void HealthUpgradeRaisesTheMaximumByItsLevelBonus()
+    {
+        Play.Start();
+        Game();
+        GameManager.Instance.AddMoney(100);
+        Play.Type("click ShopButton", "click AbilitiesTab", "click UpgradeHealth", "click CloseShop");
+        Assert.Equal((100f + 10f) * 0.6f, Me.GetAbility<Health>().maxValue, 2);
     }
 
     [Fact]
@@ -159,15 +170,18 @@ public class PlayerTests
         GameManager.Instance.AddMoney(1150);
         Game("click ShopButton", "click BEAR", "click CloseShop");
         Play.Type("click ShopButton", "click SuperAttackTab", "click Buy", "click AgesTab", "click BuyAge", "click CloseShop");
-        Play.Type("axis Horizontal 1", "wait 0.15", "axis Horizontal 0", "axis Forward 1", "wait 3", "axis Forward 0", "wait 0.5");
+        // The bear walks and turns at 0.9 of the wolf's speed (its kinds sheet row).
+        Play.Type("axis Horizontal 1", "wait 0.15", "axis Horizontal 0", "axis Forward 1", "wait 3.35", "axis Forward 0", "wait 0.5");
         Breakeable rock = Play.Get<Breakeable>("Rock");
         Assert.True((At - rock.transform.position).magnitude < 2f, "at the rock " + At);
-        Play.Type("click Attack", "wait 0.5", "click Attack", "wait 0.5");
-        Assert.Equal(4f, rock.strength, 2);
+        Play.Type("click Attack", "wait 0.5");
+        // A bite of 10, times the bear's 1.3 attack and the young age's 0.8.
+        Assert.Equal(20f - 10f * 1.3f * 0.8f, rock.strength, 2);
         Assert.True(Usable("SuperAttack"));
         Play.Type("click SuperAttack", "wait 0.1");
         Assert.True(rock == null);
-        Assert.InRange(Stat<Endurance>(), 65f, 72f);
+        // Of the bear's 120 endurance (1.2 times 100) the super attack took 30.
+        Assert.InRange(Stat<Endurance>(), 120f - 30f - 5f, 120f - 30f);
         Assert.False(Usable("SuperAttack"));
     }
 

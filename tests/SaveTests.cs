@@ -69,7 +69,7 @@ public class SaveTests
         Assert.Equal(1.3f, bear.animal.attack);
         Assert.Equal(new[] { 1, 0, 0 }, bear.skinsList.ConvertAll(s => s.state).ToArray());
         Assert.Equal("Black", bear.skinsList[1].name);
-        Assert.Equal(new[] { "ATTACK", "HUNT", "FLIGHTSPEED", "FLIGHTDISTANCE" }, bear.skinsList[2].abilitiesList.ConvertAll(a => a.abilityName).ToArray());
+        Assert.Equal(new[] { "ATTACK", "HUNT", "FLIGHTSPEED", "FLIGHTDISTANCE", "GROUP" }, bear.skinsList[2].abilitiesList.ConvertAll(a => a.abilityName).ToArray());
         Assert.Equal(new[] { 2, 2, 2 }, bear.skinsList[2].statsList.ConvertAll(a => a.value).ToArray());
         // The shops read the sheets named after them: prices and names differ from the inspector's.
         Play.Type("click ShopButton", "click AnimalsTab", "click SkinsTab", "click AbilitiesTab");
