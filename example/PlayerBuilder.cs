@@ -63,6 +63,7 @@ public static class PlayerBuilder
         move.moveSpeed = 4f;
         move.rotateSpeed = 120f;
         move.maxMoveBackSpeed = 2f;
+        move.rotateToGround = true;
         FlyAbility fly = Kit.Ab<FlyAbility>(go, "Fly");
         fly.moveSpeed = 6f;
         fly.rotateSpeed = 90f;

@@ -13,18 +13,9 @@ public class BreakAbility : Ability
         animal.collisionCheckers.Add(this);
         attackAbility = GetAbility<AttackAbility>();
         superAttack = GetAbility<SuperAttackAbility>();
-        if (breakOnAttack)
-        {
-            if (attackAbility != null)
-            {
-                attackAbility.Attack += OnAttack;
-            }
-            if (superAttack != null)
-            {
-                superAttack.Attack += OnAttack;
-            }
-        }
         longJump = GetAbility<LongJumpAbility>();
+        // OnActivate subscribes to the attacks, unless the kind holds the smash off.
+        base.AbilityStart();
     }
     protected override void OnActivate()
     {

@@ -40,15 +40,26 @@ public abstract class PassiveAbility : Ability
         }
     }
 
+    /// <summary>
+    /// Held off, it does not act: the component is disabled, so its Update stops too.
+    /// </summary>
+    public override void AbilityStart()
+    {
+        base.AbilityStart();
+        enabled = active;
+    }
+
     protected override void OnActivate()
     {
         base.OnActivate();
+        enabled = true;
         StartRefresh();
     }
 
     protected override void OnDeactivate()
     {
         base.OnDeactivate();
+        enabled = false;
         StopRefresh();
     }
 

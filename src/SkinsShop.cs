@@ -246,7 +246,7 @@ public class SkinsShop : ShopPanel
             {
                 item.stateText.text = "Select";
             }
-            skinsItems[index].stateText.text = "Selected";
+            skinsItems[selectedSkin].stateText.text = "Selected";
         }
         else
         {
@@ -287,7 +287,7 @@ public class SkinsShop : ShopPanel
             {
                 item.stateText.text = "Select";
             }
-            skinsItems[index].stateText.text = "Selected";
+            skinsItems[selectedSkin].stateText.text = "Selected";
         }
         else
         {

@@ -62,6 +62,8 @@ public class WallMoveAbility : BaseMoveAbility
 	{
         base.OnDeactivate();
 		animal.collisionCheckers.Remove(this);
+		if (buttonFall != null)
+			buttonFall.SetActive(false);
 	}
 
 	protected override void Move()

@@ -123,6 +123,10 @@ public class BotTests
         Assert.False(boar.GetAbility<PeacefulAbility>().active);
         boar.GetAbility<Health>().ApplyDamage(player.GetAbility<AttackAbility>(), "bite", 5f, true, true);
         Assert.Same(player.transform, boar.GetAbility<PathFindAbility>().target);
+        // Its peaceful wander, held off, no longer leads it away: it comes and bites.
+        player.transform.position = boar.transform.position + new Vector3(12f, 0f, 0f);
+        Play.Type("wait 8");
+        Assert.True(player.GetAbility<Health>().Value < player.GetAbility<Health>().maxValue, "bitten");
     }
 
     [Fact]

@@ -34,6 +34,10 @@ public class FamilyTests
         Assert.Equal(1, PlayerPrefs.GetInt("alliesCount0"));
         Assert.Equal("Wolf", PlayerPrefs.GetString("ally_0_name"));
         Assert.Equal(1, PlayerPrefs.GetInt("ally_0_canMakeChild"));
+        // Hurt, it still follows the player.
+        stray.GetAbility<Health>().ApplyDamage(null, "bite", 10f);
+        Play.Type("axis Forward 1", "wait 3", "axis Forward 0", "wait 3");
+        Assert.True(Vector3.Distance(stray.transform.position, Player.Instance.transform.position) < 3f, "the hurt ally follows");
 
         PlayerPrefs.Save();
         Play.Restart(Application.persistentDataPath);

@@ -186,6 +186,19 @@ public class PlayerTests
     }
 
     [Fact]
+    public void WolfBitesLeaveTheRockWhole()
+    {
+        Play.Start();
+        Game();
+        Play.Type("axis Horizontal 1", "wait 0.15", "axis Horizontal 0", "axis Forward 1", "wait 4", "axis Forward 0", "wait 0.5");
+        Breakeable rock = Play.Get<Breakeable>("Rock");
+        Assert.Contains(rock.gameObject, Me.GetAbility<AttackAbility>().trigger.collidedObjects);
+        Play.Type("click Attack", "wait 0.5", "click Attack", "wait 0.5");
+        // The wolf's kind has no smash.
+        Assert.Equal(20f, rock.strength);
+    }
+
+    [Fact]
     public void EatsTheBerriesInReachWithTheProgressShown()
     {
         Play.Start();
@@ -218,16 +231,19 @@ public class PlayerTests
         Assert.True(Usable("Fall"));
         Assert.True(Stat<Endurance>() < 100f);
         Play.Type("click Walk", "wait 2");
-        Assert.True(At.y < 0.6f, "down " + At);
-        // Up again and off: it drops clear of the wall, the ground ends the fall, and it walks on.
-        Play.Type("click Climb", "axis Vertical 1", "wait 1.5", "axis Vertical 0");
+        Assert.True(At.y < 0.05f && Me.transform.up.y > 0.99f, "level on the ground " + At + " up " + Me.transform.up);
+        Assert.False(Shown("Fall"));
+        // Up again, a little askew, and off: it drops clear of the wall, the ground ends the fall,
+        // and it walks on.
+        Play.Type("axis Horizontal 1", "wait 0.1", "axis Horizontal 0", "click Climb", "axis Vertical 1", "wait 1.5", "axis Vertical 0");
         Assert.True(At.y > 2.5f, "up again " + At);
         Play.Type("click Fall", "wait 1.5");
         Assert.True(At.y < 0.05f, "fallen " + At);
         Assert.False(Me.useGravity);
+        float z = At.z;
         Play.Type("click Walk", "axis Forward 1", "wait 1", "axis Forward 0");
         Assert.True(Me.GetAbility<MoveAbility>().active);
-        Assert.True(At.z < 7.5f, "walked on " + At);
+        Assert.True(Mathf.Abs(At.z - z) > 2f, "walked on " + At);
     }
 
     [Fact]

@@ -129,6 +129,7 @@ public class ShopTests
         Play.Type("click NextSkin", "click NextSkin");
         Assert.Equal(1, wolf.currentSkin);
         Assert.Equal(0, wolf.skinsList[2].state);
+        Assert.Equal(new[] { "Select", "Selected", "Select" }, cards.Select(c => c.stateText.text));
         Play.Restart(Application.persistentDataPath);
         Assert.Equal(1, Save.Animals[0].currentSkin);
         Assert.Equal(0, Save.CURRENT_ANIMAL);
