@@ -1,3 +1,4 @@
+using GameCore;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -161,7 +162,7 @@ public static class GameScene
         GameObject win = Kit.Panel("WinPanel", canvas, false);
         services.game.winPanel = win;
         services.game.levelReward = Kit.Label("LevelReward", win);
-        Kit.Btn("NextMission", win, missions, nameof(MissionManager.NextMission));
+        Kit.Call(Kit.Btn("NextMission", win, missions, nameof(MissionManager.NextMission)), services.game, nameof(GameManager.ExitWin));
         Kit.Btn("RestartMission", canvas, missions, nameof(MissionManager.Restart));
         Kit.Btn("ResetMission", canvas, missions, nameof(MissionManager.Reset));
     }

@@ -172,6 +172,14 @@ namespace GameCore
             }
         }
 
+        /// <summary>
+        /// Leaves the win screen for the next mission: its button calls this beside NextMission.
+        /// </summary>
+        public void ExitWin()
+        {
+            SetGameState(GameState.Game);
+        }
+
         public void ExitTutorial()
         {
             PlayerPrefs.SetInt("tutorialDone", 1);

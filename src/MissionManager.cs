@@ -104,9 +104,9 @@ public class MissionManager : MonoBehaviour
 
     public void NextMission()
     {
-        // Advances from the saved level, not currentLevel, and wraps to the first mission after
-        // the last.
-        int num = PlayerPrefs.GetInt("currentLevel" + SaveManager.Instance.saveCell.CURRENT_ANIMAL) + 1;
+        // Advances from the mission being played (picked by the saved level or by the age) and
+        // wraps to the first mission after the last.
+        int num = this.currentLevel + 1;
         if (num >= this.levels.Length)
         {
             num = 0;
@@ -115,7 +115,9 @@ public class MissionManager : MonoBehaviour
         this.currentMission.gameObject.SetActive(false);
         this.levels[num].gameObject.SetActive(true);
         this.currentMission = this.levels[num];
+        this.currentLevel = num;
         this.currentMission.Initialize();
+        this.currentMission.Activate();
         PlayerPrefs.SetInt("currentLevel" + SaveManager.Instance.saveCell.CURRENT_ANIMAL, num);
     }
 

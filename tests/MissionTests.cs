@@ -7,14 +7,23 @@ using Xunit;
 
 public class MissionTests
 {
-    private static void StartMissions()
+    private static void StartMissions(params string[] menu)
     {
         foreach (string axis in new[] { "Horizontal", "Vertical", "Forward" })
         {
             CrossPlatformInputManager.SetAxis(axis, 0f);
         }
         Play.Start();
+        GameManager.Instance.AddMoney(1000);
+        Play.Type(menu);
         Play.Type("click Missions", "wait 6", "click Next", "click Next", "click Next");
+    }
+
+    private static Bot KillADeer()
+    {
+        Bot deer = Object.FindObjectsOfType<Bot>().First(b => b.side == Animal.Side.Peaceful && b.GetComponent<Food>() != null);
+        Assert.True(deer.GetAbility<Health>().ApplyDamage(Player.Instance.GetAbility<AttackAbility>(), "bitten", 1000f, true));
+        return deer;
     }
 
     [Fact]
@@ -32,23 +41,29 @@ public class MissionTests
         Play.Type("axis Forward -1", "wait 11", "axis Forward 0");
         Assert.Equal(GameManager.GameState.Win, GameManager.Instance.state);
         Assert.Equal(0f, Time.timeScale);
-        Assert.Equal(100, SaveManager.Instance.saveCell.MONEY);
+        Assert.Equal(1100, SaveManager.Instance.saveCell.MONEY);
         Assert.Equal("100", Play.Get<Text>("LevelReward").text);
         Assert.Equal(3, PlayerPrefs.GetInt("levelStars0"));
+        // From the win screen on into the next mission, which runs.
+        Assert.Contains("Task: KillPeacefulAnimal 0/1", Play.Output(() => Play.Type("click NextMission")));
+        Assert.Equal(GameManager.GameState.Game, GameManager.Instance.state);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Program.Find("WinPanel").activeSelf);
+        Assert.Equal("Mission1", MissionManager.Instance.currentMission.name);
+        KillADeer();
+        Assert.Equal(1, PlayerPrefs.GetInt("Mission_Mission1_currentTask0"));
     }
 
     [Fact]
     public void GrowingSwitchesTheMissionAndLaunchNextMovesOn()
     {
-        StartMissions();
-        SaveManager.Instance.saveCell.MONEY = 1000;
-        Play.Type("click ShopButton", "click AgesTab", "click BuyAge", "click CloseShop");
+        // The age bought in the menu picks the mission; the saved level stays the menu's 0.
+        StartMissions("click ShopButton", "click AgesTab", "click BuyAge", "click CloseShop");
         Assert.Equal("Mission1", MissionManager.Instance.currentMission.name);
         Assert.False(Program.Find("Mission0").activeSelf);
-        Assert.Equal(1, PlayerPrefs.GetInt("currentLevel0"));
+        Assert.Equal(0, PlayerPrefs.GetInt("currentLevel0"));
 
-        Bot deer = Object.FindObjectsOfType<Bot>().First(b => b.side == Animal.Side.Peaceful && b.GetComponent<Food>() != null);
-        Assert.True(deer.GetAbility<Health>().ApplyDamage(Player.Instance.GetAbility<AttackAbility>(), "bitten", 1000f, true));
+        Bot deer = KillADeer();
         Assert.Equal(1, PlayerPrefs.GetInt("Mission_Mission1_currentTask0"));
         deer.GetComponent<Food>().Eat(Player.Instance.GetAbility<EatAbility>(), 1000f);
         Assert.Equal("Mission2", MissionManager.Instance.currentMission.name);

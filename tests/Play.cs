@@ -60,6 +60,25 @@ public static class Play
         }
     }
 
+    /// <summary>
+    /// What the program prints while the action runs.
+    /// </summary>
+    public static string Output(Action action)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     public static T Get<T>(string name) where T : Component
     {
         GameObject go = Program.Find(name);
