@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
@@ -11,7 +12,8 @@ using UnityStandardAssets.CrossPlatformInput;
 /// <summary>
 /// The host: starts the sheet server, points the balance sheets and the save folder at this
 /// machine, registers the two scenes, loads "menu" and then runs typed lines, one frame of
-/// 1/30 s after each: click NAME, axis NAME VALUE, wait SECONDS, look NAME, quit.
+/// 1/30 s after each: click NAME, press NAME, release NAME, axis NAME VALUE, slide NAME VALUE,
+/// wait SECONDS, look NAME, quit.
 /// </summary>
 public static class Program
 {
@@ -72,6 +74,12 @@ public static class Program
                 case "look":
                     Look(rest);
                     break;
+                case "press":
+                    Find(rest).GetComponent<IPointerDownHandler>().OnPointerDown(new PointerEventData());
+                    break;
+                case "release":
+                    Find(rest).GetComponent<IPointerUpHandler>().OnPointerUp(new PointerEventData());
+                    break;
                 case "slide":
                     int space = rest.LastIndexOf(' ');
                     Find(rest.Substring(0, space)).GetComponent<Slider>().value = float.Parse(rest.Substring(space + 1), CultureInfo.InvariantCulture);
@@ -79,7 +87,7 @@ public static class Program
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("Commands: click NAME, axis NAME VALUE, slide NAME VALUE, wait SECONDS, look NAME, quit");
+                    Console.WriteLine("Commands: click NAME, press NAME, release NAME, axis NAME VALUE, slide NAME VALUE, wait SECONDS, look NAME, quit");
                     break;
             }
         }
@@ -139,7 +147,8 @@ public static class Program
         Slider slider = go.GetComponent<Slider>();
         Stat stat = go.GetComponent<Stat>();
         Animal animal = go.GetComponent<Animal>();
-        Health health = animal != null && !(animal is Mannequin) ? animal.GetAbility<Health>() : null;
+        // A prefab that never woke has gathered no abilities.
+        Health health = animal != null && !(animal is Mannequin) && animal.abilities.Count > 0 ? animal.GetAbility<Health>() : null;
         if (slider != null)
         {
             text += " value " + slider.value.ToString("0.00", CultureInfo.InvariantCulture);
@@ -148,6 +157,17 @@ public static class Program
         {
             Stat shown = stat != null ? stat : health;
             text += string.Format(CultureInfo.InvariantCulture, " {0} {1:0.0}/{2:0.0}", shown.GetType().Name, shown.Value, shown.maxValue);
+        }
+        Image image = go.GetComponent<Image>();
+        if (image != null)
+        {
+            text += image.type == Image.Type.Filled ? " fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : " width " + image.rectTransform.sizeDelta.x.ToString("0.0", CultureInfo.InvariantCulture);
+            text += " alpha " + image.color.a.ToString("0.00", CultureInfo.InvariantCulture);
+        }
+        ScrollRect scroll = go.GetComponent<ScrollRect>();
+        if (scroll != null)
+        {
+            text += string.Format(CultureInfo.InvariantCulture, " scroll ({0:0.00}, {1:0.00})", scroll.horizontalNormalizedPosition, scroll.verticalNormalizedPosition);
         }
         Button button = go.GetComponent<Button>();
         if (button != null && !button.interactable)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -81,6 +82,7 @@ public class HudTests
         Assert.InRange(endurance.bar.fillAmount, 0.6f, 0.98f);
         Play.Type("wait 2");
         Assert.Equal(health.fillAmount * 100f, health.bar.rectTransform.sizeDelta.x, 1f);
+        Assert.Contains("fill " + endurance.bar.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + " alpha 1.00", Play.Output(() => Play.Type("look EnduranceBar/Fill")));
         Assert.Equal(endurance.fillAmount, endurance.bar.fillAmount, 0.05f);
         float alpha = health.fader.color.a;
         Play.Type("wait 1");
@@ -99,6 +101,7 @@ public class HudTests
         Assert.InRange(scroll.horizontalNormalizedPosition, 0.01f, step - 0.01f);
         Play.Type("wait 0.5");
         Assert.Equal(step, scroll.horizontalNormalizedPosition, 0.011f);
+        Assert.Contains("scroll (" + scroll.horizontalNormalizedPosition.ToString("0.00", CultureInfo.InvariantCulture) + ", 1.00)", Play.Output(() => Play.Type("look AbilitiesScroll")));
         Assert.Equal(0f, Play.Get<Image>("TopBorder").color.a);
         Assert.Equal(1f, Play.Get<Image>("BottomBorder").color.a);
         scroll.verticalNormalizedPosition = 0f;
@@ -112,17 +115,16 @@ public class HudTests
     public void ForwardAndBackButtonsDriveTheForwardAxis()
     {
         StartGame();
-        ControlsButton forward = Play.Get<ControlsButton>("Controls/Forward");
         ControlsButton back = Play.Get<ControlsButton>("Controls/Back");
         float z = Player.Instance.transform.position.z;
-        forward.OnPointerDown(new PointerEventData());
+        Play.Type("press Forward");
         Assert.Equal(1f, CrossPlatformInputManager.GetAxis("Forward"));
         Play.Type("wait 1");
         Assert.True(Player.Instance.transform.position.z > z + 1f);
         // Letting go of forward while the back button is shown walks back.
-        forward.OnPointerUp(new PointerEventData());
+        Play.Type("release Forward");
         Assert.Equal(-1f, CrossPlatformInputManager.GetAxis("Forward"));
-        back.OnPointerUp(new PointerEventData());
+        Play.Type("release Back");
         Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Forward"));
         back.OnPointerEnter(new PointerEventData());
         Assert.Equal(-1f, CrossPlatformInputManager.GetAxis("Forward"));

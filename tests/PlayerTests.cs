@@ -161,6 +161,8 @@ public class PlayerTests
         Assert.True(Usable("Eat"));
         Play.Type("click Eat", "wait 3.5");
         Assert.True(deer == null);
+        // What is found of it now is the prefab, which never woke.
+        Assert.Contains("Deer hidden by its parent", Play.Output(() => Play.Type("look Deer")));
     }
 
     [Fact]
