@@ -22,7 +22,7 @@ public static class Program
     public static int Main(string[] args)
     {
         string sheets = FindSheets();
-        string save = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SAVE_DIR") ?? "save";
+        string save = args.Length > 0 ? args[0] : "save";
         Directory.CreateDirectory(save);
         using (SheetServer server = new SheetServer(sheets))
         {

@@ -67,7 +67,10 @@ public static class ShopBuilder
             panel.animalData[i] = new AnimalData { isAvailable = i == 0, cloudData = new AnimalCloudData { name = Assets.Animals[i], price = i * 500 } };
         }
         GameObject items = Kit.Panel("AnimalItems", panel);
-        AnimalShopItem item = Item<AnimalShopItem>("AnimalItem", items);
+        // Animal cards show their icon and no mannequin picture: nothing turns a card's mannequin to
+        // its animal, and a card with a picture gets its mannequin from the skins shop before the
+        // animals shop copies it, so the copies would carry mannequins nothing initializes.
+        AnimalShopItem item = Item<AnimalShopItem>("AnimalItem", items, false);
         Kit.Call(item.GetComponent<Button>(), item, nameof(AnimalShopItem.Select));
         item.animalNameText = Kit.Label("Name", item);
         item.CostObject = Kit.Panel("Cost", item);
@@ -76,11 +79,6 @@ public static class ShopBuilder
         item.descriptionText = Kit.Label("Description", item);
         item.animalImage = Kit.Img("Icon", item);
         item.SelectedFrame = Kit.Img("Selected", item).gameObject;
-        // Animal cards show their icon and no mannequin picture: nothing turns a card's mannequin to
-        // its animal, and a card with a picture gets its mannequin from the skins shop before the
-        // animals shop copies it, so the copies would carry mannequins nothing initializes.
-        Object.DestroyImmediate(item.skinImage.gameObject);
-        item.skinImage = null;
         item.shop = panel;
         panel.templateAnimalItem = item;
         AddTab(shop, strip, "AnimalsTab", tabPanel);
@@ -191,16 +189,20 @@ public static class ShopBuilder
     }
 
     /// <summary>
-    /// A shop cell with the picture its mannequin is shown in; the cell itself is its button.
+    /// A shop cell, by default with the picture its mannequin is shown in; the cell itself is its
+    /// button.
     /// </summary>
-    private static T Item<T>(string name, Object parent) where T : ShopItem
+    private static T Item<T>(string name, Object parent, bool picture = true) where T : ShopItem
     {
         GameObject go = Kit.Obj(name, parent, typeof(RectTransform), typeof(Image), typeof(Button));
         T item = go.AddComponent<T>();
         item.animationBoolToSet = string.Empty;
         item.animationTriggerToSet = string.Empty;
-        item.skinImage = Kit.Obj("Preview", item, typeof(RectTransform)).AddComponent<RawImage>();
-        item.skinImage.rectTransform.sizeDelta = new Vector2(256f, 256f);
+        if (picture)
+        {
+            item.skinImage = Kit.Obj("Preview", item, typeof(RectTransform)).AddComponent<RawImage>();
+            item.skinImage.rectTransform.sizeDelta = new Vector2(256f, 256f);
+        }
         return item;
     }
 }

@@ -159,8 +159,8 @@ public class AllyAbility : PassiveAbility, IItemChecker
 		}
 	}
 
-	// Removes the animal passed in from bot management and sets that animal's side to Ally, not
-	// this one's.
+	// Removes this animal from bot management and sets the side of the animal passed in to Ally,
+	// not this one's.
 	public void SetAlly(Animal animal)
 	{
 		BotManager.Instance.RemoveBot(this.animal as Bot);

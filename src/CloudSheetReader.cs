@@ -17,7 +17,7 @@ public static class CloudSheetReader
     /// </summary>
     public static string AddressFormat = "https://docs.google.com/spreadsheets/d/{0}/gviz/tq?tqx=out:csv&sheet={1}";
 
-    public static float TimeoutSeconds = 5f;
+    private const float TimeoutSeconds = 5f;
 
     /// <summary>
     /// Returns null when the sheet cannot be downloaded or read.

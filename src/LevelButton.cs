@@ -12,7 +12,6 @@ public class LevelButton : MonoBehaviour
     public GameObject[] stars;
 
     private Button button;
-    private bool locked;
 
     private void Awake()
     {
@@ -28,14 +27,13 @@ public class LevelButton : MonoBehaviour
     /// </summary>
     public void SetStars(int count)
     {
-        locked = count < 0;
         if (button != null)
         {
-            button.interactable = !locked;
+            button.interactable = count >= 0;
         }
         if (lockIcon != null)
         {
-            lockIcon.SetActive(locked);
+            lockIcon.SetActive(count < 0);
         }
         for (int i = 0; i < stars.Length; i++)
         {
@@ -46,7 +44,7 @@ public class LevelButton : MonoBehaviour
     private void OnClick()
     {
         GameMenu.MenuManager menu = FindObjectOfType<GameMenu.MenuManager>();
-        if (!locked && menu != null)
+        if (menu != null)
         {
             menu.btnLevel(levelNumber);
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The map camera: it hangs cameraHeight above the player, and map marks are placed below that
+/// The map: its camera hangs cameraHeight above the player, and map marks are placed below that
 /// height.
 /// </summary>
 public class MapController : MonoBehaviour
@@ -20,14 +20,6 @@ public class MapController : MonoBehaviour
             }
 
             return instance;
-        }
-    }
-
-    private void LateUpdate()
-    {
-        if (Player.Instance != null)
-        {
-            transform.position = Player.Instance.transform.position.XZ(cameraHeight);
         }
     }
 }

@@ -8,7 +8,8 @@ public class BotTests
     {
         Play.Start();
         Random.InitState(3);
-        Play.Type("click Missions", "wait 6", "click Next", "click Next", "click Next", "wait 0.2");
+        Play.EnterGame();
+        Play.Type("wait 0.2");
         return Player.Instance;
     }
 

@@ -17,7 +17,8 @@ public class FamilyTests
                 PlayerPrefs.SetInt("Customizable_AgeAbility_" + i + "_bought", 1);
             }
         }
-        Play.Type("click Missions", "wait 6", "click Next", "click Next", "click Next", "wait 0.2");
+        Play.EnterGame();
+        Play.Type("wait 0.2");
     }
 
     [Fact]
@@ -105,8 +106,10 @@ public class FamilyTests
     [Fact]
     public void PackAllySpawnsInAngryModeAndItsDeathFreesOneSlot()
     {
-        EnterGame(false);
-        GameManager.Instance.settings.isAngryAnimal = true;
+        Play.StartAngry();
+        // Bots placed so that no hyena comes near the pack in the first half minute.
+        Random.InitState(2);
+        Play.EnterGame();
         SizeOfPackAbility pack = Player.Instance.GetAbility<SizeOfPackAbility>();
         Play.Type("wait 16");
         Assert.Equal(1, pack.spawned);

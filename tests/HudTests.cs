@@ -1,6 +1,4 @@
-using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -10,37 +8,20 @@ using Xunit;
 
 public class HudTests
 {
-    private static void StartGame()
-    {
-        foreach (string axis in new[] { "Horizontal", "Vertical", "Forward" })
-        {
-            CrossPlatformInputManager.SetAxis(axis, 0f);
-        }
-        Play.Start();
-        Play.Type("click Missions", "wait 6", "click Next", "click Next", "click Next");
-    }
-
     [Fact]
     public void AdsAndAnalyticsHearTheShopTheHitsAndTheDeath()
     {
-        StartGame();
+        Play.Start();
+        Play.EnterGame();
         SaveManager.Instance.saveCell.MONEY = 1000;
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
+        string log = Play.Output(() =>
         {
             Play.Type("click ShopButton", "click AgesTab", "click BuyAge", "click AbilitiesTab", "click UpgradeAttack", "click CloseShop");
             Ability bite = UnityEngine.Object.FindObjectsOfType<AttackAbility>().First(a => !a.playerAbility);
             Health health = Player.Instance.GetAbility<Health>();
             health.ApplyDamage(bite, "bitten", 1f, true, true);
             health.ApplyDamage(bite, "bitten", 1000f, true, true);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        string log = output.ToString();
+        });
         Assert.Contains("AppMetrica: event Shop", log);
         Assert.Contains("AppMetrica: event Buy Item = Age Young", log);
         Assert.Contains("AppMetrica: event Upgrade AttackAbility = 1", log);
@@ -53,7 +34,8 @@ public class HudTests
     [Fact]
     public void CameraFollowsWithDampingAndStopsShortOfAWall()
     {
-        StartGame();
+        Play.Start();
+        Play.EnterGame();
         Transform camera = Camera.main.transform;
         Transform target = camera.GetComponent<SmoothFollow>().target;
         Play.Type("axis Forward 1", "wait 0.3");
@@ -72,7 +54,8 @@ public class HudTests
     [Fact]
     public void StatBarsEaseAndPulseUnderAQuarter()
     {
-        StartGame();
+        Play.Start();
+        Play.EnterGame();
         StatBar health = Play.Get<StatBar>("HealthBar");
         StatBar endurance = Play.Get<StatBar>("EnduranceBar");
         Player.Instance.GetAbility<Health>().Value = Player.Instance.GetAbility<Health>().maxValue * 0.2f;
@@ -94,7 +77,8 @@ public class HudTests
     [Fact]
     public void ScrollViewStepsAndFadesItsBorders()
     {
-        StartGame();
+        Play.Start();
+        Play.EnterGame();
         Play.Type("click ShopButton", "click AbilitiesTab", "click ScrollRight");
         ScrollRect scroll = Play.Get<ScrollRect>("AbilitiesScroll");
         float step = 3f / scroll.content.GetChild(0).childCount;
@@ -114,7 +98,8 @@ public class HudTests
     [Fact]
     public void ForwardAndBackButtonsDriveTheForwardAxis()
     {
-        StartGame();
+        Play.Start();
+        Play.EnterGame();
         ControlsButton back = Play.Get<ControlsButton>("Controls/Back");
         float z = Player.Instance.transform.position.z;
         Play.Type("press Forward");

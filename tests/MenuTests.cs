@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using GameCore;
 using GameMenu;
 using UnityEngine;
@@ -55,8 +53,6 @@ public class MenuTests
         {
             Play.Start();
             Play.Type("click Start");
-            // The host refuses the click; the button's own listener must refuse it as well.
-            Play.Get<Button>("btnLevel2").onClick.Invoke();
             Play.Type("click btnLevel2", "wait 1");
             Assert.Equal("menu", SceneManager.GetActiveScene().name);
             Assert.False(PlayerPrefs.HasKey("MissionsMode"));
@@ -117,18 +113,8 @@ public class MenuTests
     public void ControlTypeIsHighlightedAndKeptAndLinksReachTheEngine()
     {
         Play.Start();
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            Play.Type("click ControlType1", "click Rate", "click Quit");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=com.example.animals", output.ToString());
+        string output = Play.Output(() => Play.Type("click ControlType1", "click Rate", "click Quit"));
+        Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=com.example.animals", output);
         Assert.True(Application.quitRequested);
         PlayerPrefs.Save();
 

@@ -2,21 +2,15 @@ using System.Linq;
 using GameCore;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 
 public class MissionTests
 {
     private static void StartMissions(params string[] menu)
     {
-        foreach (string axis in new[] { "Horizontal", "Vertical", "Forward" })
-        {
-            CrossPlatformInputManager.SetAxis(axis, 0f);
-        }
         Play.Start();
         GameManager.Instance.AddMoney(1000);
-        Play.Type(menu);
-        Play.Type("click Missions", "wait 6", "click Next", "click Next", "click Next");
+        Play.EnterGame(menu);
     }
 
     private static Bot KillADeer()
@@ -176,7 +170,8 @@ public class MissionTests
         Assert.False(Program.Find("Tutorial").activeSelf);
 
         PlayerPrefs.Save();
-        Play.Restart(Application.persistentDataPath, "game");
+        Play.Restart(Application.persistentDataPath);
+        Play.Type("click Missions", "wait 6");
         Assert.Equal(GameManager.GameState.Game, GameManager.Instance.state);
         Assert.False(Program.Find("Tutorial").activeSelf);
     }

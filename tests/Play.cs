@@ -14,7 +14,7 @@ public static class Play
 {
     private static SheetServer server;
 
-    public static void Start(string scene = "menu")
+    public static void Start()
     {
         if (server == null)
         {
@@ -24,19 +24,35 @@ public static class Play
             Engine.RegisterScene("game", GameScene.Build);
         }
         CloudSheetReader.AddressFormat = server.AddressFormat;
-        Open(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")), scene);
+        Open(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
+    }
+
+    /// <summary>
+    /// A start of the project's AngryAnimal variant, as GAME_ANGRY=1 gives it.
+    /// </summary>
+    public static void StartAngry()
+    {
+        Environment.SetEnvironmentVariable("GAME_ANGRY", "1");
+        try
+        {
+            Start();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_ANGRY", null);
+        }
     }
 
     /// <summary>
     /// A new start of the program on the given save folder, as the next run of the host.
     /// </summary>
-    public static void Restart(string save, string scene = "menu")
+    public static void Restart(string save)
     {
         PlayerPrefs.Save();
-        Open(save, scene);
+        Open(save);
     }
 
-    private static void Open(string save, string scene)
+    private static void Open(string save)
     {
         Engine.Reset();
         UnityEngine.Random.InitState(1);
@@ -47,8 +63,18 @@ public static class Play
         Kit.Forget();
         Assets.Loaded = null;
         Application.persistentDataPath = save;
-        SceneManager.LoadScene(scene);
+        SceneManager.LoadScene("menu");
         Program.Step(1);
+    }
+
+    /// <summary>
+    /// From the menu, after the given menu lines, into the game in missions mode and past the
+    /// tutorial of a first game.
+    /// </summary>
+    public static void EnterGame(params string[] menu)
+    {
+        Type(menu);
+        Type("click Missions", "wait 6", "click Next", "click Next", "click Next");
     }
 
     public static void Type(params string[] lines)

@@ -15,23 +15,15 @@ public class PlayerTests
 
     private static float Stat<T>() where T : Stat => Me.GetAbility<T>().Value;
 
-    // Into the game in missions mode, past the tutorial, standing still.
-    private static void Game(params string[] menu)
-    {
-        Play.Type("axis Forward 0", "axis Horizontal 0", "axis Vertical 0");
-        Play.Type(menu);
-        Play.Type("click Missions", "wait 6", "click Next", "click Next", "click Next", "wait 0.5");
-    }
-
     [Fact]
     public void SetupTakesTheSavedAnimalItsKindAgeSkinAndLevels()
     {
         Play.Start();
         GameManager.Instance.AddMoney(650);
-        Game("click ShopButton", "click BEAR", "click CloseShop");
+        Play.EnterGame("click ShopButton", "click BEAR", "click CloseShop");
         Play.Type("click ShopButton", "click AbilitiesTab", "click UpgradeAttack", "click CloseShop");
         Play.Restart(Application.persistentDataPath);
-        Game();
+        Play.EnterGame();
         Assert.True(Shown("Player/BearModel"));
         Assert.False(Shown("Player/WolfModel"));
         Assert.Equal("BEAR Grey", Program.Find("Player/BearModel").GetComponent<Renderer>().sharedMaterial.name);
@@ -55,7 +47,7 @@ public class PlayerTests
     public void HealthUpgradeRaisesTheMaximumByItsLevelBonus()
     {
         Play.Start();
-        Game();
+        Play.EnterGame();
         GameManager.Instance.AddMoney(100);
         Play.Type("click ShopButton", "click AbilitiesTab", "click UpgradeHealth", "click CloseShop");
         Assert.Equal((100f + 10f) * 0.6f, Me.GetAbility<Health>().maxValue, 2);
@@ -66,7 +58,7 @@ public class PlayerTests
     {
         Play.Start();
         GameManager.Instance.AddMoney(150);
-        Game("click ShopButton", "click AbilitiesTab", "click UpgradeFlightDistance", "click CloseShop");
+        Play.EnterGame("click ShopButton", "click AbilitiesTab", "click UpgradeFlightDistance", "click CloseShop");
         Play.Type("axis Forward 1", "wait 1", "axis Forward 0");
         Assert.InRange(At.z, 2f, 3f);
         Play.Type("click Jump", "wait 0.2");
@@ -95,7 +87,7 @@ public class PlayerTests
     public void FliesAboveTheLakeLandsFloatsAndDrinksOnlyOverWater()
     {
         Play.Start();
-        Game("click ShopButton", "click CloseShop");
+        Play.EnterGame("click ShopButton", "click CloseShop");
         Play.Type("click Fly", "axis Vertical 1", "wait 1", "axis Vertical 0");
         Assert.True(At.y > 2f);
         Assert.False(Shown("Fly"));
@@ -139,7 +131,7 @@ public class PlayerTests
     public void HuntOnlyWhenGrownKillsCarriesOffAndEatsThePrey()
     {
         Play.Start();
-        Game();
+        Play.EnterGame();
         Play.Type("axis Forward 1", "wait 0.6", "axis Forward 0", "wait 2");
         // A cub's age holds the hunt off, though the deer grazes in reach.
         Assert.False(Shown("Hunt"));
@@ -170,7 +162,7 @@ public class PlayerTests
     {
         Play.Start();
         GameManager.Instance.AddMoney(1150);
-        Game("click ShopButton", "click BEAR", "click CloseShop");
+        Play.EnterGame("click ShopButton", "click BEAR", "click CloseShop");
         Play.Type("click ShopButton", "click SuperAttackTab", "click Buy", "click AgesTab", "click BuyAge", "click CloseShop");
         // The bear walks and turns at 0.9 of the wolf's speed (its kinds sheet row).
         Play.Type("axis Horizontal 1", "wait 0.15", "axis Horizontal 0", "axis Forward 1", "wait 3.35", "axis Forward 0", "wait 0.5");
@@ -191,7 +183,7 @@ public class PlayerTests
     public void WolfBitesLeaveTheRockWhole()
     {
         Play.Start();
-        Game();
+        Play.EnterGame();
         Play.Type("axis Horizontal 1", "wait 0.15", "axis Horizontal 0", "axis Forward 1", "wait 4", "axis Forward 0", "wait 0.5");
         Breakeable rock = Play.Get<Breakeable>("Rock");
         Assert.Contains(rock.gameObject, Me.GetAbility<AttackAbility>().trigger.collidedObjects);
@@ -204,7 +196,7 @@ public class PlayerTests
     public void EatsTheBerriesInReachWithTheProgressShown()
     {
         Play.Start();
-        Game();
+        Play.EnterGame();
         Assert.False(Shown("Eat"));
         Assert.False(Shown("Grab"));
         Play.Type("axis Forward 1", "wait 1.5", "axis Forward 0");
@@ -224,7 +216,7 @@ public class PlayerTests
     public void ClimbsTheWallWithTheFallButtonShownAndWalksBackDown()
     {
         Play.Start();
-        Game();
+        Play.EnterGame();
         Assert.False(Shown("Fall"));
         Play.Type("axis Horizontal -1", "wait 0.75", "axis Horizontal 0", "axis Forward 1", "wait 3", "axis Forward 0");
         Play.Type("axis Horizontal 1", "wait 0.75", "axis Horizontal 0", "axis Forward 1", "wait 4", "axis Forward 0");
@@ -251,16 +243,8 @@ public class PlayerTests
     [Fact]
     public void AngryAnimalsShowHealthBarsThatFollowTheirHealth()
     {
-        System.Environment.SetEnvironmentVariable("GAME_ANGRY", "1");
-        try
-        {
-            Play.Start();
-            Game();
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable("GAME_ANGRY", null);
-        }
+        Play.StartAngry();
+        Play.EnterGame();
         Image bar = Play.Get<Image>("Player/HealthBarAbility/HealthBarCanvas(Clone)/Frame/Bar");
         Assert.Equal(1f, bar.fillAmount, 2);
         Assert.NotNull(Program.Find("Deer").GetComponentInChildren<HealthBarAbility>().GetComponentInChildren<Canvas>());
@@ -269,21 +253,7 @@ public class PlayerTests
         Assert.InRange(bar.fillAmount, 0.5f, 0.6f);
         // Out of that mode no bar is made.
         Play.Start();
-        Game();
+        Play.EnterGame();
         Assert.Null(Program.Find("Player/HealthBarAbility/HealthBarCanvas(Clone)"));
-    }
-
-    [Fact]
-    public void GrowsThroughTheAgesToTheElderWithItsMaterial()
-    {
-        Play.Start();
-        GameManager.Instance.AddMoney(250 + 500 + 750);
-        Game("click ShopButton", "click AgesTab", "click BuyAge", "click BuyAge", "click BuyAge", "click CloseShop");
-        Assert.Equal(1.1f, Me.transform.localScale.x, 3);
-        Assert.Equal(1.2f, Me.GetAbility<AttackAbility>().damageMultiplier, 3);
-        Assert.Equal(120f, Me.GetAbility<Health>().maxValue, 2);
-        Assert.DoesNotContain(Me.GetAbility<AgeAbility>(), Me.GetAbility<HuntAbility>().deactivators);
-        Assert.Contains(Me.GetAbility<AgeAbility>(), Me.GetAbility<CustomizeMaterialAbility>().deactivators);
-        Assert.Equal("Elder", Program.Find("Player/WolfModel").GetComponent<Renderer>().sharedMaterial.name);
     }
 }

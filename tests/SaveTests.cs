@@ -87,26 +87,16 @@ public class SaveTests
     [Fact]
     public void AnAnimalReadsItsAbilitiesSheetOrKeepsItsDefaults()
     {
-        Play.Start("game");
+        Play.Start();
+        Play.EnterGame();
         AttackAbility wolf = UnityEngine.Object.Instantiate(GamePrefabs.Prefabs.allies[0]).GetComponentInChildren<AttackAbility>();
         Assert.Equal(new[] { 10f, 12f, 14f }, wolf.perLevelDamage[..3]);
 
         // No sheet "DeerAbilities": the deer logs it and keeps its inspector values.
         Bot deerPrefab = Array.Find(UnityEngine.Object.FindObjectOfType<BotManager>().botAreas[0].botsPrefabs, b => b.name == "Deer");
         deerPrefab.useCloudData = true;
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        Health deer;
-        try
-        {
-            deer = UnityEngine.Object.Instantiate(deerPrefab).GetAbility<Health>();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("Ошибка загрузки абилок из облака", output.ToString());
+        Health deer = null;
+        Assert.Contains("Ошибка загрузки абилок из облака", Play.Output(() => deer = UnityEngine.Object.Instantiate(deerPrefab).GetAbility<Health>()));
         Assert.Equal(60f, deer.maxValue);
     }
 }

@@ -44,7 +44,8 @@ public class ShopTests
         // Five tabs of 300 with gaps of 20 make 1580 in a strip of 1200.
         Assert.Equal(300f * 1200f / 1580f, Play.Get<GridLayoutGroup>("Tabs").cellSize.x, 2);
 
-        Play.Start("game");
+        Play.Start();
+        Play.EnterGame();
         Play.Type("click ShopButton");
         Assert.False(Active("AnimalsTab"));
         Assert.True(Active("SkinsShop"));
@@ -54,7 +55,8 @@ public class ShopTests
     [Fact]
     public void PaidTabHoldsItsAbilityOffUntilBoughtForTheSkin()
     {
-        Play.Start("game");
+        Play.Start();
+        Play.EnterGame();
         Tab tab = Play.Get<Tab>("SuperAttackTab");
         SuperAttackAbility super = Player.Instance.GetAbility<SuperAttackAbility>();
         Assert.Same(super, tab.connectedAbility);
@@ -174,9 +176,20 @@ public class ShopTests
         Assert.Equal(1, PlayerPrefs.GetInt("Customizable_AgeAbility_1_bought"));
         Assert.Equal(0.8f, Player.Instance.transform.localScale.x, 3);
         Assert.Equal("Young Adult Elder", Names());
-        Play.Type("click BuyAge", "click BuyAge");
+        Play.Type("click BuyAge", "click BuyAge", "click CloseShop");
         Assert.Equal(0, Save.MONEY);
         Assert.Equal("Elder Cub Young", Names());
+
+        // The elder in the game: its scale, stats, abilities and material.
+        Play.EnterGame();
+        Player me = Player.Instance;
+        Assert.Equal(1.1f, me.transform.localScale.x, 3);
+        Assert.Equal(1.2f, me.GetAbility<AttackAbility>().damageMultiplier, 3);
+        Assert.Equal(120f, me.GetAbility<Health>().maxValue, 2);
+        Assert.DoesNotContain(me.GetAbility<AgeAbility>(), me.GetAbility<HuntAbility>().deactivators);
+        Assert.Contains(me.GetAbility<AgeAbility>(), me.GetAbility<CustomizeMaterialAbility>().deactivators);
+        Assert.Equal("Elder", Program.Find("Player/WolfModel").GetComponent<Renderer>().sharedMaterial.name);
+        Play.Type("click ShopButton", "click AgesTab");
         Assert.True(Active("Grow"));
         Assert.False(Active("BuyAge"));
         Play.Type("click Grow");
