@@ -134,8 +134,7 @@ public class MissionTests
         Assert.InRange(meters, 2f, 10f);
         Play.Type("axis Horizontal 1", "axis Forward 1", "wait 2");
         Assert.True(RecordsCounter.Instance.meters > meters + 2f);
-        Bot deer = Object.FindObjectsOfType<Bot>().First(b => b.side == Animal.Side.Peaceful);
-        deer.GetAbility<Health>().ApplyDamage(Player.Instance.GetAbility<AttackAbility>(), "bitten", 1000f, true);
+        Bot deer = KillADeer();
         Bot other = Object.FindObjectsOfType<Bot>().First(b => b != deer && b.side != Animal.Side.Ally && b.GetAbility<Health>() != null);
         other.GetAbility<Health>().ApplyDamage(other, "fell", 1000f, true);
         Play.Type("axis Horizontal 0", "axis Forward 0");
