@@ -89,7 +89,7 @@ public class AbilitiesShop : ShopPanel
 
 		if (shopItem && SaveManager.Instance && shopItem.mannequin.camera)
         {
-			if (kindAbility && selectedAnimal < kindAbility.Kinds.Length)
+			if (kindAbility && animalKindNumber < kindAbility.Kinds.Length)
             {
 				shopItem.mannequin.camera.fieldOfView = kindAbility.Kinds[animalKindNumber].mannequinCameraFieldOfView;
 				shopItem.mannequin.camera.transform.GetChild(0).transform.localPosition = kindAbility.Kinds[animalKindNumber].mannequinCamTarget;
@@ -269,9 +269,9 @@ public class AbilitiesShop : ShopPanel
 		var upgradableAbility = upgradableAbilities[index];
 		var ability = upgradableAbility.ability;
 		var cloudName = upgradableAbility.ability.cloudName.ToUpper();
-		// With baseUpgrade the cap is the skin's maxValue, otherwise it is the number of prices.
+		// With baseUpgrade the cap is the skin's maxValue, but never more than the number of prices.
 		// For example, with 5 prices a level-2 ability pays levelsPrices[2] and stops at level 5.
-		var maxLevel = baseUpgrade ? skinTemplate.maxValue : upgradableAbility.levelsPrices.Length;
+		var maxLevel = baseUpgrade ? Mathf.Min(skinTemplate.maxValue, upgradableAbility.levelsPrices.Length) : upgradableAbility.levelsPrices.Length;
 		if (ability.level < maxLevel)
 		{
 			var level = ability.level;
@@ -337,11 +337,11 @@ public class AbilitiesShop : ShopPanel
 				// The fill is capped at the skin's maxValue. For example, level 7 with maxValue 5
 				// shows 5.
 				upgradableAbility.bar.Fill = ability.level <= skinTemplate.maxValue ? ability.level : skinTemplate.maxValue;
-				upgradableAbility.bar.MaxValue = baseUpgrade ? skinTemplate.maxValue : upgradableAbility.levelsPrices.Length;
+				upgradableAbility.bar.MaxValue = baseUpgrade ? Mathf.Min(skinTemplate.maxValue, upgradableAbility.levelsPrices.Length) : upgradableAbility.levelsPrices.Length;
 				
 				// At the cap the buy button and price are hidden. Otherwise the price shown is for
 				// the next level, levelsPrices[level].
-				if (ability.level >= (baseUpgrade ? skinTemplate.maxValue : upgradableAbility.levelsPrices.Length))
+				if (ability.level >= (baseUpgrade ? Mathf.Min(skinTemplate.maxValue, upgradableAbility.levelsPrices.Length) : upgradableAbility.levelsPrices.Length))
 				{
 					upgradableAbility.buyButton.SetActive(false);
 					

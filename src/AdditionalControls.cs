@@ -67,10 +67,17 @@ public class AdditionalControls : MonoBehaviour
 
     void OnDisable()
     {
-        // Removed on disable so a later enable can register the axis again cleanly.
+        // Removed on disable so a later enable can register the axis and handlers again cleanly.
         m_ForwardVirtualAxis.Remove();
         CrossPlatformInputManager.UnRegisterVirtualAxis(axisName);
         m_ForwardVirtualAxis = null;
+        foreach (ControlsButton button in new[] { forwardButton, backwardButton })
+        {
+            button.PointerDown -= CheckButton;
+            button.PointerEnter -= CheckButton;
+            button.PointerExit -= UncheckButton;
+            button.PointerUp -= UncheckButton;
+        }
     }
 
     void UncheckButton(UnityEngine.EventSystems.PointerEventData data, ControlsButton button)

@@ -89,6 +89,7 @@ public class AdsControl : MonoBehaviour
                 ph.Damaged += OnPlayerDamaged;
                 ph.Death += OnPlayerDeath;
             }
+            SetLastTime();
         }
     }
 
@@ -96,8 +97,13 @@ public class AdsControl : MonoBehaviour
     {
         AppMetrica.Instance.pSetEventKeyVal("Death", source);
 
-        // An ad with placement lose is requested on each player death.
-        UnityAdsComponent.Instance.Show("lose");
+        // An ad with placement lose is requested on every K-th death, or on a death after a level
+        // longer than N seconds; without that scheme, on each death.
+        if (!everyNLose || ++CountWinLose >= requiredKLoseCount || Time.unscaledTime - startUnscaledTime > secondsN)
+        {
+            CountWinLose = 0;
+            UnityAdsComponent.Instance.Show("lose");
+        }
     }
 
     public void SetLastTime()

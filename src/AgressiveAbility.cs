@@ -155,9 +155,9 @@ public class AgressiveAbility : PassiveAbility, IItemChecker
 			pathFinder.targetReached = false;
 		}
 		Animal component = item.GetComponent<Animal>();
-		if (component != null)
+		if (component != null && otherAnimals.Remove(component))
 		{
-			otherAnimals.Remove(component);
+			component.GetAbility<Health>().Death -= RecheckAnimals;
 		}
 	}
 }

@@ -103,9 +103,8 @@ public class AllyAbility : PassiveAbility, IItemChecker
 					{
 						AgressiveAbility ability = component2.GetAbility<AgressiveAbility>();
 						Health ability2 = component2.GetAbility<Health>();
-						// Value >= 0 also accepts zero-health animals, unlike CheckItem, which
-						// needs more than zero.
-						if (ability != null && ability.activated && ability2 != null && ability2.Value >= 0f)
+						// Only living threats are taken, as in CheckItem.
+						if (ability != null && ability.activated && ability2 != null && ability2.Value > 0f)
 						{
 							pathFindAbility.SetTarget(this, component2.transform);
 						}
@@ -159,8 +158,8 @@ public class AllyAbility : PassiveAbility, IItemChecker
 		}
 	}
 
-	// Removes this animal from bot management and sets the side of the animal passed in to Ally,
-	// not this one's.
+	// Removes this animal from bot management and puts it on the Ally side, as DeleteAlly sets its
+	// side back.
 	public void SetAlly(Animal animal)
 	{
 		BotManager.Instance.RemoveBot(this.animal as Bot);
@@ -174,7 +173,7 @@ public class AllyAbility : PassiveAbility, IItemChecker
 		}
 		isAlly = true;
 		ally = animal;
-		animal.side = Animal.Side.Ally;
+		this.animal.side = Animal.Side.Ally;
 		pathFindAbility.SetTarget(this, ally.transform);
 		triggerCollider.itemCheckers.Add(this);
 		// Records count only player allies in angry-animal mode, matching the decrement in

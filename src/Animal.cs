@@ -244,7 +244,7 @@ public class Animal : MonoBehaviour
                 gravity = gravity + Physics.gravity * Time.deltaTime;
                 if (cc.enabled)
                 {
-                    cc.Move(gravity);
+                    cc.Move(gravity * Time.deltaTime);
                 }
                 if (cc.isGrounded)
                     gravity = Vector3.zero;

@@ -111,9 +111,8 @@ public class AnimalsShop : ShopPanel
         // Without a save manager nothing counts as bought, so no item can be selected through a
         // purchase.
         bool selectable = hasSaveManager ? SaveManager.Instance.saveCell.Animals[index].animal.isBought : false;
-        // Buying only happens when the item is not owned yet; the price comes from the save cell,
-        // not from the cloud data.
-        if (hasSaveManager && !selectable && GameManager.Instance.Buy(SaveManager.Instance.saveCell.Animals[index].animal.price))
+        // Buying only happens when the item is not owned yet, at the price shown on the card.
+        if (hasSaveManager && !selectable && GameManager.Instance.Buy(animalData[index].cloudData.price))
         {
             selectable = true;
             SaveManager.Instance.saveCell.Animals[index].animal.isBought = true;

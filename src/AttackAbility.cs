@@ -85,8 +85,7 @@ public class AttackAbility : ActiveAbility
 		moveAbility.delay = animationDuration;
 		if (endurance != null)
 		{
-			// The fixed 5 drained here is separate from enduranceCost.
-			endurance.Change(-5f);
+			endurance.Change(-enduranceCost);
 		}
 	}
 

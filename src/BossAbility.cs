@@ -31,16 +31,13 @@ public class BossAbility : PassiveAbility
     public override void Act()
     {
         base.Act();
-        if (!agressiveAbility.activated)
+        float dist = Vector3.Distance(animal.animalTransform.position, startPos.position);
+        // Aggressive or not, beyond letGoRadius (20 by default) from home it lets go and path
+        // finding is pointed back at the start point.
+        if (dist > letGoRadius)
         {
-            float dist = Vector3.Distance(animal.animalTransform.position, startPos.position);
-            // This check runs only while not aggressive: beyond letGoRadius (20 by default) from
-            // home, path finding is pointed back at the start point.
-            if (dist > letGoRadius)
-            {
-                pathFindAbility.SetTarget(agressiveAbility, startPos);
-                agressiveAbility.activated = false;
-            }
+            pathFindAbility.SetTarget(agressiveAbility, startPos);
+            agressiveAbility.activated = false;
         }
     }
     void OnEnable()
@@ -50,6 +47,13 @@ public class BossAbility : PassiveAbility
     void OnDisable()
     {
         OnDeactivate();
+    }
+    void OnDestroy()
+    {
+        if (startPos)
+        {
+            Destroy(startPos.gameObject);
+        }
     }
     #endregion
 }

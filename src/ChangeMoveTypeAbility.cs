@@ -21,7 +21,7 @@ public class ChangeMoveTypeAbility : PassiveAbility
     #region Ability methods
     public override void AbilityAwake()
     {
-        base.AbilityStart();
+        base.AbilityAwake();
         pathFind = GetAbility<PathFindAbility>();
         moves = GetAbilities<BaseMoveAbility>();
     }
@@ -38,10 +38,7 @@ public class ChangeMoveTypeAbility : PassiveAbility
         if (prevTarget != pathFind.target)
         {
             prevTarget = pathFind.target;
-            if (prevTarget != null)
-            {
-                targetAnimal = pathFind.target.GetComponent<Animal>();
-            }
+            targetAnimal = prevTarget != null ? pathFind.target.GetComponent<Animal>() : null;
         }
         if (targetAnimal != null)
         {

@@ -92,7 +92,7 @@ public class CustomizeModelAbility : CustomizeAbillity
                     currentAnimalName = SaveManager.Instance.saveCell.Animals[selected].name.ToUpper();
                 }
             }
-            else
+            else if (SaveManager.Instance && SaveManager.Instance.saveCell)
             {
                 var allAnimalStat = SaveManager.Instance.saveCell;
 

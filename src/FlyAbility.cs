@@ -136,7 +136,7 @@ public class FlyAbility : BaseMoveAbility, IItemChecker
         Vector3 verticalMove = Vector3.up * moveDirection.y * moveSpeed;
         
         //Проверяем пересикается ли и поднимаемся
-        if (onEnterWaterMove != null && !fallOnWater)
+        if (onEnterWaterMove == null || !fallOnWater)
         {
             // Climb speed is raised so the next step cannot sink below water level plus waterGap.
             verticalMove = CheckWaterCollision(verticalMove);
@@ -229,6 +229,8 @@ public class FlyAbility : BaseMoveAbility, IItemChecker
             trigger.itemCheckers.Remove(this);
         }
         currentFlySpeed = 0;
+        // Grounds are not followed while landed, so none is kept for the next flight.
+        grounds.Clear();
         foreach (Ability ability in abilitiesToDeactivate)
         {
             ability.RemoveDeactivator(this);

@@ -17,6 +17,14 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
     MakeChildAbility makeChildAbility;
     public int alliesPerLevel = 1;
 
+    private static int CurrentAnimal
+    {
+        get
+        {
+            return SaveManager.Instance ? SaveManager.Instance.saveCell.CURRENT_ANIMAL : 0;
+        }
+    }
+
     public override void AbilityStart()
     {
         base.AbilityStart();
@@ -37,8 +45,8 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
 
     void LoadAllies()
     {
-        // The count key has the current animal index appended (0 without a SaveManager); the
-        // per-ally keys below do not.
+        // The keys have the current animal index appended (0 without a SaveManager), so each
+        // animal keeps its own group.
         int alliesCount = PlayerPrefs.GetInt("alliesCount"+ (SaveManager.Instance ? SaveManager.Instance.saveCell.CURRENT_ANIMAL : 0));
         for (int i = 0; i < alliesCount; i++)
         {
@@ -47,7 +55,7 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
     }
     void LoadAlly(int i)
     {
-        string allyName = PlayerPrefs.GetString("ally_" + i + "_name");
+        string allyName = PlayerPrefs.GetString("ally_" + i + "_name" + CurrentAnimal);
         
 
         var tempAnimal = InstantiateAlly(allyName);
@@ -56,7 +64,7 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
 
         // Stored inverted relative to the flag: 1 means the ally can still make a child, and a
         // missing key reads as 0, meaning it cannot.
-        bool canMakeChild = PlayerPrefs.GetInt("ally_" + i + "_canMakeChild") != 0;
+        bool canMakeChild = PlayerPrefs.GetInt("ally_" + i + "_canMakeChild" + CurrentAnimal) != 0;
         ally.iFuckedWithYou = !canMakeChild;
 
         LoadCustomizes(i, tempAnimal);
@@ -89,7 +97,7 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
         foreach (var temp in tempCustoms)
         {
             // Reads -1 when nothing was saved for this customization.
-            int selected = PlayerPrefs.GetInt("ally_" + i + "_customize_" + temp.name, -1);
+            int selected = PlayerPrefs.GetInt("ally_" + i + "_customize_" + temp.name + CurrentAnimal, -1);
             temp.selected = selected;
         }
     }
@@ -107,8 +115,8 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
     {
         // Instances carry Unity's "(Clone)" suffix; stripping it lets InstantiateAlly match the
         // prefab name on load.
-        PlayerPrefs.SetString("ally_" + i + "_name", allies[i].animal.name.Replace("(Clone)",string.Empty));
-        PlayerPrefs.SetInt("ally_" + i + "_canMakeChild", allies[i].iFuckedWithYou ? 0 : 1);
+        PlayerPrefs.SetString("ally_" + i + "_name" + CurrentAnimal, allies[i].animal.name.Replace("(Clone)",string.Empty));
+        PlayerPrefs.SetInt("ally_" + i + "_canMakeChild" + CurrentAnimal, allies[i].iFuckedWithYou ? 0 : 1);
         SaveCustomizes(i);
     }
 
@@ -118,7 +126,7 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
         var tempCustoms = allies[i].GetAbilities<CustomizeAbillity>();
         foreach (var temp in tempCustoms)
         {
-            PlayerPrefs.SetInt("ally_" + i + "_customize_" + temp.name, temp.selected);
+            PlayerPrefs.SetInt("ally_" + i + "_customize_" + temp.name + CurrentAnimal, temp.selected);
         }
     }
 

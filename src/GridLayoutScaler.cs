@@ -65,7 +65,7 @@ public class GridLayoutScaler : MonoBehaviour
                     layoutGroup.spacing = new Vector2(spacingX * (newRatio / cellSizeX), spacingY);
                 }
 
-                layoutGroup.cellSize = new Vector2(newRatio, cellSizeY);
+                layoutGroup.cellSize = new Vector2(newRatio, newHeight);
             }
         }
     }

@@ -146,11 +146,6 @@ public class HuntAbility : ActiveAbility
 
             if (endurance.Value >= enduranceCost && nearBotTarget != null)
             {
-                if (Attack != null)
-                {
-                    Attack();
-                }
-
                 RaycastHit hit;
 
                 Vector3 dir = (nearBotTarget.transform.position - animalTransform.position).normalized;

@@ -99,7 +99,7 @@ public class Mission : MonoBehaviour
                 this.currentTask = 0;
             }
 
-            taskType = this.tasks[this.currentTask - 1].type;
+            taskType = this.tasks[this.tasks.Count - 1].type;
         }
 
         TaskType taskType2 = TaskType.None;
@@ -130,9 +130,10 @@ public class Mission : MonoBehaviour
                     }
                 }
 
-                // Stops rolling when a single-entry pool was rejected, which would otherwise loop
+                // Stops rolling when no type of the pool can be picked, which would otherwise loop
                 // forever.
-                if (taskType2 == TaskType.None && (this.availableTasksToGenerate.Length == 1 || (this.availableTasksToGenerate.Length <= 2 && taskType2 == taskType)))
+                if ((taskType2 == TaskType.None || taskType2 == taskType) && Array.TrueForAll(this.availableTasksToGenerate, t => t == TaskType.None || t == taskType
+                    || (ability.Kinds[cURRENT_ANIMAL].isHunter ? t == TaskType.EatPlant || t == TaskType.PreparePlant : t == TaskType.EatMeat || t == TaskType.PrepareMeat)))
                 {
                     UnityEngine.Debug.LogError("Невозможно сгенерировать квесты!");
                     return;

@@ -23,7 +23,7 @@ public class SaveManager : MonoBehaviour {
 
     void Awake()
     {
-        if (_instance != null)
+        if (_instance != null && _instance != this)
         {
             // A later copy is destroyed after five seconds, so only the first one loads data and
             // stays alive across scene loads.

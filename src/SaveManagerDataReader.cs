@@ -30,9 +30,8 @@ public class SaveManagerDataReader : MonoBehaviour
         int i;
         for (i = 0; i < this.Kinds.Length; i++)
         {
-            // The lookup uses the raw name while the key stored is upper-cased, so duplicate names
-            // that differ only in case are not caught here.
-            if (!this.kindsDictionary.ContainsKey(this.Kinds[i].KindName))
+            // Keys are upper-cased names, so of two names that differ only in case the first wins.
+            if (!this.kindsDictionary.ContainsKey(this.Kinds[i].KindName.ToUpper()))
             {
                 this.kindsDictionary.Add(this.Kinds[i].KindName.ToUpper(), this.Kinds[i]);
             }
@@ -46,12 +45,12 @@ public class SaveManagerDataReader : MonoBehaviour
             animals = CloudSheetReader.ReadSheet<AnimalCloudData>(GameManager.balanceSheetId, this.AnimalsSheet);
             for (i = 0; i < animals.Length; i++)
             {
-                if (animals[i] != null && this.kindsDictionary.ContainsKey(animals[i].name))
+                if (animals[i] != null && this.kindsDictionary.ContainsKey(animals[i].name.ToUpper()))
                 {
-                    this.kindsDictionary[animals[i].name].Health = animals[i].health;
-                    this.kindsDictionary[animals[i].name].Speed = animals[i].speed;
-                    this.kindsDictionary[animals[i].name].Endurance = animals[i].endurance;
-                    this.kindsDictionary[animals[i].name].Attack = animals[i].attack;
+                    this.kindsDictionary[animals[i].name.ToUpper()].Health = animals[i].health;
+                    this.kindsDictionary[animals[i].name.ToUpper()].Speed = animals[i].speed;
+                    this.kindsDictionary[animals[i].name.ToUpper()].Endurance = animals[i].endurance;
+                    this.kindsDictionary[animals[i].name.ToUpper()].Attack = animals[i].attack;
                 }
             }
         }
@@ -75,9 +74,9 @@ public class SaveManagerDataReader : MonoBehaviour
                     animalKind.animal.price = animals[i].price;
                     // Free animals, price 0, start as bought.
                     animalKind.animal.isBought = (animals[i].price == 0);
-                    if (this.kindsDictionary.ContainsKey(animals[i].name))
+                    if (this.kindsDictionary.ContainsKey(animals[i].name.ToUpper()))
                     {
-                        animalKind.isHunter = this.kindsDictionary[animals[i].name].isHunter;
+                        animalKind.isHunter = this.kindsDictionary[animals[i].name.ToUpper()].isHunter;
                     }
 
                     SaveManager.Instance.saveCell.Animals.Add(animalKind);

@@ -73,6 +73,8 @@ public class ScrollViewHelper : MonoBehaviour
 
     public void ScrollRight()
     {
+        // Out of a step the view may have been dragged, so the step starts where it is now.
+        if (moveScrollCoroutine == null) scrollTarget = scrollRect.horizontalNormalizedPosition;
         // Each step is a share of the whole range, so 3 items out of 12 moves by 0.25. A
         // totalItems of 0 gives infinity, which the clamp turns into 1.
         scrollTarget += (float)itemsPerScroll/(float)totalItems;
@@ -83,6 +85,7 @@ public class ScrollViewHelper : MonoBehaviour
 
     public void ScrollLeft()
     {
+        if (moveScrollCoroutine == null) scrollTarget = scrollRect.horizontalNormalizedPosition;
         scrollTarget -= (float)itemsPerScroll/(float)totalItems;
         if (scrollTarget < 0) scrollTarget = 0;
 
@@ -113,5 +116,6 @@ public class ScrollViewHelper : MonoBehaviour
 
             yield return 0;
         }
+        moveScrollCoroutine = null;
     }
 }

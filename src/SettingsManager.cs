@@ -126,9 +126,14 @@ public class SettingsManager : MonoBehaviour
 
     private void LoadPlayerPrefs()
     {
-        this.soundSlider.value = PlayerPrefs.GetFloat("soundVolume", 1f);
-        this.musicSlider.value = PlayerPrefs.GetFloat("musicVolume", 1f);
-        this.OnSoundValueChanged();
+        SoundManager.globalSoundsVolume = PlayerPrefs.GetFloat("soundVolume", 1f);
+        SoundManager.globalMusicVolume = PlayerPrefs.GetFloat("musicVolume", 1f);
+        if (this.soundSlider && this.musicSlider)
+        {
+            this.soundSlider.value = SoundManager.globalSoundsVolume;
+            this.musicSlider.value = SoundManager.globalMusicVolume;
+            this.OnSoundValueChanged();
+        }
     }
 
     private void ClickToSoundButton()

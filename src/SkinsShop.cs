@@ -465,7 +465,9 @@ public class SkinsShop : ShopPanel
         if (SaveManager.Instance && SaveManager.Instance.saveCell)
         {
             currentAnimal = SaveManager.Instance.saveCell.CURRENT_ANIMAL;
-            SaveManager.Instance.saveCell.Animals[currentAnimal].currentSkin = selectedSkin;
+            // A skin only previewed, not bought, is not kept as the animal's.
+            if (skins[selectedSkin].bought)
+                SaveManager.Instance.saveCell.Animals[currentAnimal].currentSkin = selectedSkin;
 
             // Index 0 is skipped because it is always bought; skinsList must be at least as long
             // as skins.

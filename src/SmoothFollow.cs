@@ -56,9 +56,10 @@ public class SmoothFollow : MonoBehaviour
             position = Vector3.Lerp(this.transform.position, position, Time.deltaTime * this.positionDamping);
             this.transform.position = position;
             // Rotation blends from the start point's rotation toward the target's by how far along
-            // the start-to-target line the camera is, e.g. halfway gives a half blend.
-            float num = (this.transform.position - this.wallClipStartPos.position).magnitude / (this.wallClipStartPos.position - this.target.position).magnitude;
-            Quaternion b = Quaternion.Lerp(this.wallClipStartPos.rotation, this.target.rotation, num);
+            // the start-to-target line the camera is, e.g. halfway gives a half blend; with no start
+            // point it turns toward the target's.
+            float num = this.wallClipStartPos ? (this.transform.position - this.wallClipStartPos.position).magnitude / (this.wallClipStartPos.position - this.target.position).magnitude : 1f;
+            Quaternion b = this.wallClipStartPos ? Quaternion.Lerp(this.wallClipStartPos.rotation, this.target.rotation, num) : this.target.rotation;
             this.transform.rotation = Quaternion.Lerp(this.transform.rotation, b, Time.deltaTime * this.rotationDamping);
         }
         else
@@ -76,8 +77,9 @@ public class SmoothFollow : MonoBehaviour
         RaycastHit raycastHit;
         if (Physics.SphereCast(ray, this.sphereCastRadius, out raycastHit, vector.magnitude + this.sphereCastRadius, this.wallClipMask, QueryTriggerInteraction.Ignore))
         {
-            // The camera stops six radii short of the hit point, keeping a margin from the wall.
-            return this.wallClipStartPos.position + vector.normalized * (raycastHit.distance - this.sphereCastRadius * 6f);
+            // The camera stops six radii short of the hit point, keeping a margin from the wall,
+            // but not behind the start point.
+            return this.wallClipStartPos.position + vector.normalized * Mathf.Max(0f, raycastHit.distance - this.sphereCastRadius * 6f);
         }
 
         return this.target.position;

@@ -96,9 +96,13 @@ public class StatBar : MonoBehaviour
             originSize = bar.rectTransform.sizeDelta;
         }
 
-        Vector2 resizing = bar.rectTransform.sizeDelta;
-        resizing.x = fillValue * originSize.x;
-        bar.rectTransform.sizeDelta = resizing;
+        // A filled bar shows the value by its fill alone, which Update sets.
+        if (bar.type != Image.Type.Filled)
+        {
+            Vector2 resizing = bar.rectTransform.sizeDelta;
+            resizing.x = fillValue * originSize.x;
+            bar.rectTransform.sizeDelta = resizing;
+        }
 
         // Both values are set so that Update does not animate back from the old length.
         lerpingFillAmount = fillValue;

@@ -137,7 +137,18 @@ public class BotTests
         Bot bear = First("Bear(Clone)");
         bear.transform.position += new Vector3(0f, 0f, -25f);
         Play.Type("wait 2.5");
-        Assert.Equal("BossStartPos", bear.GetAbility<PathFindAbility>().target.name);
+        Transform home = bear.GetAbility<PathFindAbility>().target;
+        Assert.Equal("BossStartPos", home.name);
+        // Chasing, it lets go past the leash too.
+        AgressiveAbility agressive = bear.GetAbility<AgressiveAbility>();
+        bear.transform.position = home.position;
+        player.transform.position = home.position + new Vector3(5f, 0f, 0f);
+        Play.Type("wait 2.5");
+        Assert.Same(player.transform, bear.GetAbility<PathFindAbility>().target);
+        bear.transform.position = home.position + new Vector3(0f, 0f, -25f);
+        bear.GetAbility<BossAbility>().Act();
+        Assert.False(agressive.activated);
+        Assert.Same(home, bear.GetAbility<PathFindAbility>().target);
 
         Bot car = First("Car(Clone)");
         Assert.Equal("CarPoints", car.GetAbility<PathFindAbility>().target.parent.name);

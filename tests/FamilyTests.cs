@@ -33,8 +33,8 @@ public class FamilyTests
         Assert.Equal("You've got a new animal in your group!", Play.Get<UnityEngine.UI.Text>("Info").text);
         Assert.False(Program.Find("Recruit").activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("alliesCount0"));
-        Assert.Equal("Wolf", PlayerPrefs.GetString("ally_0_name"));
-        Assert.Equal(1, PlayerPrefs.GetInt("ally_0_canMakeChild"));
+        Assert.Equal("Wolf", PlayerPrefs.GetString("ally_0_name0"));
+        Assert.Equal(1, PlayerPrefs.GetInt("ally_0_canMakeChild0"));
         // Hurt, it still follows the player.
         stray.GetAbility<Health>().ApplyDamage(null, "bite", 10f);
         Play.Type("axis Forward 1", "wait 3", "axis Forward 0", "wait 3");
@@ -75,7 +75,7 @@ public class FamilyTests
         Assert.All(parent.childs, c => Assert.Equal(0.6f, c.animal.transform.localScale.x, 3));
         Assert.False(mother.GetAbility<AllyAbility>().active);
         Assert.False(Program.Find("MakeChild").activeSelf);
-        Assert.Equal(0, PlayerPrefs.GetInt("ally_0_canMakeChild"));
+        Assert.Equal(0, PlayerPrefs.GetInt("ally_0_canMakeChild0"));
 
         // Up to the berries with a cub in reach, carry them and feed the brood a third time.
         FeedChildAbility feed = Player.Instance.GetAbility<FeedChildAbility>();
@@ -111,6 +111,8 @@ public class FamilyTests
         Random.InitState(2);
         Play.EnterGame();
         SizeOfPackAbility pack = Player.Instance.GetAbility<SizeOfPackAbility>();
+        // Whatever side its prefab has, a pack ally joins the player's.
+        GamePrefabs.Prefabs.allies[0].side = Animal.Side.Neutral;
         Play.Type("wait 16");
         Assert.Equal(1, pack.spawned);
         Assert.Equal(1, RecordsCounter.Instance.allies);
@@ -123,6 +125,7 @@ public class FamilyTests
                 ally = bot;
             }
         }
+        Assert.Equal(Animal.Side.Ally, ally.side);
         Assert.Equal(50f, ally.GetAbility<Health>().maxValue);
         Assert.Equal(5f, ally.GetAbility<AttackAbility>().damage);
         Play.Type("wait 20");

@@ -28,7 +28,11 @@ public class HudTests
         Assert.Contains("AppMetrica: event Close Shop", log);
         Assert.Contains("UnityAds: hold interval ads for 10 s", log);
         Assert.Contains("AppMetrica: event Death = bitten", log);
-        Assert.Contains("UnityAds: show lose", log);
+        // The lose ad comes on every second loss.
+        Assert.DoesNotContain("UnityAds: show lose", log);
+        Play.Restart(Application.persistentDataPath);
+        Play.Type("click Missions", "wait 6");
+        Assert.Contains("UnityAds: show lose", Play.Output(() => Player.Instance.GetAbility<Health>().ApplyDamage(null, "bitten", 1000f, true, true)));
     }
 
     [Fact]
@@ -48,7 +52,16 @@ public class HudTests
         Player.Instance.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         Play.Type("wait 2");
         Assert.True(target.position.x < -9.5f);
-        Assert.True(camera.position.x > -9.5f);
+        // The wall is nearer than the margin: the camera stays at the start point, not past it.
+        Assert.InRange(camera.position.x, -9.5f, -8.9f);
+
+        // With no wall clip and no start point set it still turns with the target.
+        SmoothFollow follow = camera.GetComponent<SmoothFollow>();
+        follow.useWallClip = false;
+        follow.wallClipStartPos = null;
+        Player.Instance.transform.rotation = Quaternion.identity;
+        Play.Type("wait 2");
+        Assert.True(Quaternion.Angle(camera.rotation, target.rotation) < 1f);
     }
 
     [Fact]
@@ -72,6 +85,11 @@ public class HudTests
         Assert.NotEqual(alpha, health.fader.color.a);
         Assert.InRange(Mathf.Min(alpha, health.fader.color.a), 0.5f, 0.99f);
         Assert.Equal(1f, endurance.fader.color.a);
+        // Set at once, a filled bar shows the value by its fill and keeps its width.
+        float width = endurance.bar.rectTransform.sizeDelta.x;
+        endurance.FillRaw(0.3f);
+        Play.Type("wait 0.1");
+        Assert.Equal(width, endurance.bar.rectTransform.sizeDelta.x);
     }
 
     [Fact]
@@ -91,6 +109,10 @@ public class HudTests
         scroll.verticalNormalizedPosition = 0f;
         Assert.Equal(1f, Play.Get<Image>("TopBorder").color.a);
         Assert.Equal(0f, Play.Get<Image>("BottomBorder").color.a);
+        // Dragged, the view steps on from where it was left.
+        scroll.horizontalNormalizedPosition = 0.4f;
+        Play.Type("click ScrollLeft", "wait 0.5");
+        Assert.Equal(0.4f - step, scroll.horizontalNormalizedPosition, 0.011f);
         Play.Type("click ScrollLeft", "wait 0.5");
         Assert.Equal(0f, scroll.horizontalNormalizedPosition, 0.011f);
     }

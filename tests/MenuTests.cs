@@ -142,6 +142,10 @@ public class MenuTests
         Assert.Equal(0f, Play.Get<Slider>("SoundSlider").value);
         Assert.Equal(0.4f, SoundManager.globalMusicVolume);
         Assert.Equal("Off", Play.Get<Image>("SoundButton/Icon").sprite.name);
+        // One made without sliders still applies the saved volumes.
+        SoundManager.globalMusicVolume = 1f;
+        new GameObject("BareSettings").AddComponent<SettingsManager>();
+        Assert.Equal(0.4f, SoundManager.globalMusicVolume);
         Play.Type("click OptionsButton", "click SoundButton", "click Missions", "wait 6");
         Assert.Equal(1f, PlayerPrefs.GetFloat("soundVolume"));
         Assert.Equal("GameTheme", Play.Get<AudioSource>("Music").clip.name);

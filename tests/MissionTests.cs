@@ -1,6 +1,7 @@
 using System.Linq;
 using GameCore;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -96,7 +97,25 @@ public class MissionTests
             Assert.Equal(31, mission.tasks.Count);
             Assert.DoesNotContain(mission.tasks, t => t.type == forbidden);
             Assert.All(mission.tasks.Skip(1).Zip(mission.tasks), p => Assert.NotEqual(p.First.type, p.Second.type));
+            // A pool with nothing to give but the last task's type gives up instead of rolling on.
+            Task last = mission.tasks[mission.currentTask];
+            mission.availableTasksToGenerate = new[] { last.type, forbidden };
+            Assert.Contains("Error: ", Play.Output(() => Mission.Progress(last.type, last.target)));
+            Assert.Equal(31, mission.tasks.Count);
         }
+
+        // Tasks made up after preset ones follow the last preset one.
+        Play.Start();
+        Play.Type("click Missions");
+        while (SceneManager.GetActiveScene().name != "game")
+        {
+            Program.Step(1);
+        }
+        Mission made = Object.FindObjectsOfType<Mission>().Last();
+        made.tasks.Add(new Task(TaskType.Scout, 1));
+        Program.Step(1);
+        Assert.Equal(2, made.tasks.Count);
+        Assert.NotEqual(TaskType.Scout, made.tasks[1].type);
     }
 
     [Fact]

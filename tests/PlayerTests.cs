@@ -41,6 +41,15 @@ public class PlayerTests
         Assert.Equal(100f * 1.5f * 0.6f, Me.GetAbility<Health>().maxValue, 2);
         Assert.Equal(0.6f, Me.transform.localScale.x, 3);
         Assert.Equal(new Vector3(0f, 0.75f, -1.8f), Me.transform.Find("CameraTarget").localPosition);
+        // With no save to read, the model follows the index it is given.
+        foreach (SaveManager save in Object.FindObjectsOfType<SaveManager>())
+        {
+            Object.DestroyImmediate(save.gameObject);
+        }
+        CustomizeModelAbility model = Me.GetAbility<CustomizeModelAbility>();
+        model.currentAnimalName = string.Empty;
+        model.SetCustom(0);
+        Assert.True(Shown("Player/WolfModel"));
     }
 
     [Fact]
@@ -81,6 +90,11 @@ public class PlayerTests
         Play.Type("wait 10");
         Assert.False(Usable("Howl"));
         Assert.InRange(coolDown.coolDownImage.fillAmount, 0.45f, 0.55f);
+        // A body on a character controller falls as gravity has it: 1.2 m in half a second.
+        Animal body = new GameObject("Body", typeof(CharacterController)).AddComponent<Animal>();
+        body.transform.position = new Vector3(0f, 10f, -20f);
+        Play.Type("wait 0.5");
+        Assert.InRange(body.transform.position.y, 8.5f, 9f);
     }
 
     [Fact]

@@ -29,6 +29,19 @@ public class SaveTests
         Assert.Equal(1, save.CURRENT_ANIMAL);
         Assert.True(save.Animals[1].animal.isBought);
         Assert.Equal("500", Play.Get<UnityEngine.UI.Text>("Money").text);
+
+        // A manager that another script's Awake looks up before its own Awake still loads the save.
+        Engine.RegisterScene("readerFirst", () =>
+        {
+            new GameObject("Reader").AddComponent<SaveManagerDataReader>().Kinds = new Kind[0];
+            SaveManager manager = new GameObject("Save").AddComponent<SaveManager>();
+            manager.saveCell = ScriptableObject.CreateInstance<SaveCell>();
+            manager.saveCell.Animals = new System.Collections.Generic.List<AnimalKind>();
+        });
+        UnityEngine.Object.DestroyImmediate(SaveManager.Instance.gameObject);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("readerFirst");
+        Play.Type("wait 6");
+        Assert.Equal(500, SaveManager.Instance.saveCell.MONEY);
     }
 
     [Fact]
@@ -82,6 +95,21 @@ public class SaveTests
         SaveManager.Instance.SaveData();
         Play.Restart(Application.persistentDataPath);
         Assert.Equal(42, SaveManager.Instance.saveCell.Animals[1].animal.price);
+
+        // A sheet that writes a name in another case still reaches that kind.
+        string sheets = Path.Combine(Path.GetTempPath(), "sheets-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(sheets, "balance"));
+        foreach (string file in Directory.GetFiles(Path.Combine(Program.FindSheets(), "balance")))
+        {
+            File.WriteAllText(Path.Combine(sheets, "balance", Path.GetFileName(file)), File.ReadAllText(file).Replace("BEAR,", "Bear,"));
+        }
+        using (SheetServer mixed = new SheetServer(sheets))
+        {
+            CloudSheetReader.AddressFormat = mixed.AddressFormat;
+            Play.Restart(Path.Combine(sheets, "save"));
+            Assert.Equal(1.5f, SaveManager.Instance.animalKindsDictionary["BEAR"].Health);
+            Assert.True(SaveManager.Instance.saveCell.Animals[1].isHunter);
+        }
     }
 
     [Fact]

@@ -89,6 +89,8 @@ public class ShopTests
     {
         Play.Start();
         GameManager.Instance.AddMoney(500);
+        // The card's price from the sheet is charged, not an older one kept in the save.
+        Save.Animals[1].animal.price = 100;
         Play.Type("click ShopButton", "click BEAR");
         Assert.Equal(0, Save.MONEY);
         Assert.True(Save.Animals[1].animal.isBought);
@@ -132,6 +134,10 @@ public class ShopTests
         Assert.Equal(1, wolf.currentSkin);
         Assert.Equal(0, wolf.skinsList[2].state);
         Assert.Equal(new[] { "Select", "Selected", "Select" }, cards.Select(c => c.stateText.text));
+        // The alternative UI shows an unbought skin but keeps the bought one.
+        GameManager.Instance.isAlternativeUI = true;
+        Play.Type("click NextSkin");
+        Assert.Equal(1, wolf.currentSkin);
         Play.Restart(Application.persistentDataPath);
         Assert.Equal(1, Save.Animals[0].currentSkin);
         Assert.Equal(0, Save.CURRENT_ANIMAL);
@@ -164,6 +170,13 @@ public class ShopTests
         Play.Restart(Application.persistentDataPath);
         Assert.Equal(5, Save.Animals[0].skinsList[0].abilitiesList.First(a => a.abilityName == "ATTACK").value);
         Assert.Equal(0, Save.Animals[0].skinsList[1].abilitiesList.First(a => a.abilityName == "ATTACK").value);
+
+        // Held to the skin's cap (5 for Grey), the hunt still stops at its last price, the third.
+        Play.Get<AbilitiesShop>("AbilitiesShop").baseUpgrade = true;
+        GameManager.Instance.AddMoney(200 + 400 + 600);
+        Play.Type("click ShopButton", "click AbilitiesTab", "click UpgradeHunt", "click UpgradeHunt", "click UpgradeHunt");
+        Assert.False(Play.Get<UpgradableAbility>("HuntRow").buyButton.activeSelf);
+        Assert.Equal(1000, Save.MONEY);
     }
 
     [Fact]
@@ -248,6 +261,7 @@ public class ShopTests
         Play.Type("click ShopButton", "click BEAR");
         Assert.Equal("Not enough money!", Play.Get<Text>("Info").text);
         Play.Type("click SkinsTab", "click Black", "click AbilitiesTab", "click UpgradeAttack", "click AgesTab", "click BuyAge");
+        Assert.Equal(new[] { "Selected", "Select", "Select" }, Program.Find("SkinItems").GetComponentsInChildren<SkinShopItem>(true).Select(c => c.stateText.text));
         Play.Type("click SuperAttackTab", "click Buy");
         Assert.True(Active("BuyTab"));
         Play.Restart(Application.persistentDataPath);
