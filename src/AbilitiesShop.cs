@@ -269,9 +269,8 @@ public class AbilitiesShop : ShopPanel
 		var upgradableAbility = upgradableAbilities[index];
 		var ability = upgradableAbility.ability;
 		var cloudName = upgradableAbility.ability.cloudName.ToUpper();
-		// With baseUpgrade the cap is the skin's maxValue, but never more than the number of prices.
 		// For example, with 5 prices a level-2 ability pays levelsPrices[2] and stops at level 5.
-		var maxLevel = baseUpgrade ? Mathf.Min(skinTemplate.maxValue, upgradableAbility.levelsPrices.Length) : upgradableAbility.levelsPrices.Length;
+		var maxLevel = MaxLevel(upgradableAbility);
 		if (ability.level < maxLevel)
 		{
 			var level = ability.level;
@@ -313,6 +312,14 @@ public class AbilitiesShop : ShopPanel
 		UpdateScreen();
 	}
 
+	/// <summary>
+	/// With baseUpgrade the cap is the skin's maxValue, but never more than the number of prices.
+	/// </summary>
+	private int MaxLevel(UpgradableAbility upgradableAbility)
+	{
+		return baseUpgrade ? Mathf.Min(skinTemplate.maxValue, upgradableAbility.levelsPrices.Length) : upgradableAbility.levelsPrices.Length;
+	}
+
 	private void Update()
 	{
 		if (!initialized)
@@ -337,11 +344,11 @@ public class AbilitiesShop : ShopPanel
 				// The fill is capped at the skin's maxValue. For example, level 7 with maxValue 5
 				// shows 5.
 				upgradableAbility.bar.Fill = ability.level <= skinTemplate.maxValue ? ability.level : skinTemplate.maxValue;
-				upgradableAbility.bar.MaxValue = baseUpgrade ? Mathf.Min(skinTemplate.maxValue, upgradableAbility.levelsPrices.Length) : upgradableAbility.levelsPrices.Length;
+				upgradableAbility.bar.MaxValue = MaxLevel(upgradableAbility);
 				
 				// At the cap the buy button and price are hidden. Otherwise the price shown is for
 				// the next level, levelsPrices[level].
-				if (ability.level >= (baseUpgrade ? Mathf.Min(skinTemplate.maxValue, upgradableAbility.levelsPrices.Length) : upgradableAbility.levelsPrices.Length))
+				if (ability.level >= MaxLevel(upgradableAbility))
 				{
 					upgradableAbility.buyButton.SetActive(false);
 					

@@ -47,7 +47,7 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
     {
         // The keys have the current animal index appended (0 without a SaveManager), so each
         // animal keeps its own group.
-        int alliesCount = PlayerPrefs.GetInt("alliesCount"+ (SaveManager.Instance ? SaveManager.Instance.saveCell.CURRENT_ANIMAL : 0));
+        int alliesCount = PlayerPrefs.GetInt("alliesCount"+ CurrentAnimal);
         for (int i = 0; i < alliesCount; i++)
         {
             LoadAlly(i);
@@ -104,7 +104,7 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
 
     public void SaveAllies()
     {
-        PlayerPrefs.SetInt("alliesCount" + (SaveManager.Instance ? SaveManager.Instance.saveCell.CURRENT_ANIMAL : 0), allies.Count);
+        PlayerPrefs.SetInt("alliesCount" + CurrentAnimal, allies.Count);
         for (int i = 0; i < allies.Count; i++) 
         {
             SaveAlly(i);

@@ -45,12 +45,13 @@ public class SaveManagerDataReader : MonoBehaviour
             animals = CloudSheetReader.ReadSheet<AnimalCloudData>(GameManager.balanceSheetId, this.AnimalsSheet);
             for (i = 0; i < animals.Length; i++)
             {
-                if (animals[i] != null && this.kindsDictionary.ContainsKey(animals[i].name.ToUpper()))
+                Kind kind;
+                if (animals[i] != null && this.kindsDictionary.TryGetValue(animals[i].name.ToUpper(), out kind))
                 {
-                    this.kindsDictionary[animals[i].name.ToUpper()].Health = animals[i].health;
-                    this.kindsDictionary[animals[i].name.ToUpper()].Speed = animals[i].speed;
-                    this.kindsDictionary[animals[i].name.ToUpper()].Endurance = animals[i].endurance;
-                    this.kindsDictionary[animals[i].name.ToUpper()].Attack = animals[i].attack;
+                    kind.Health = animals[i].health;
+                    kind.Speed = animals[i].speed;
+                    kind.Endurance = animals[i].endurance;
+                    kind.Attack = animals[i].attack;
                 }
             }
         }
