@@ -80,8 +80,7 @@ public class AgesShop : ShopPanel
 				AgesShopItem agesShopItem = ageShopItems[i];
 				agesShopItem.shop = this;
 				agesShopItem.CheckMannequins();
-				CustomizeAbillity[] componentsInChildren = agesShopItem.GetComponentsInChildren<CustomizeAbillity>(true);
-				foreach (CustomizeAbillity customizeAbillity in componentsInChildren)
+				foreach (CustomizeAbillity customizeAbillity in agesShopItem.GetComponentsInChildren<CustomizeAbillity>(true))
 				{
 					// For a non-generic type, ToString equals FullName, so this matches
 					// customizeName.
@@ -210,11 +209,9 @@ public class AgesShop : ShopPanel
 
 	private void FindCustomize()
 	{
-		Ability[] array = Player.Instance.abilities.ToArray();
-		foreach (Ability ability in array)
+		foreach (Ability ability in Player.Instance.abilities.ToArray())
 		{
-			string strB = ability.GetType().FullName;
-			if (string.Equals(strB, customizeName))
+			if (string.Equals(ability.GetType().FullName, customizeName))
 			{
 				ageAbility = ability as AgeAbility;
 				break;
