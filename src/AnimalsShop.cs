@@ -203,14 +203,14 @@ public class AnimalsShop : ShopPanel
     {
         for (int i = 0; i < Player.Instance.abilities.Count; i++)
         {
-            string s = Player.Instance.abilities[i].GetType().FullName;
+            string typeName = Player.Instance.abilities[i].GetType().FullName;
             // A type match from either the cached name or an `is` check is accepted. The first
             // branch wins, so one ability cannot fill both fields.
-            if (s.Equals(kindName) || Player.Instance.abilities[i] is KindAbility)
+            if (typeName.Equals(kindName) || Player.Instance.abilities[i] is KindAbility)
             {
                 kindAbility = Player.Instance.abilities[i] as KindAbility;
             }
-            else if (s.Equals(customizeName) || Player.Instance.abilities[i] is CustomizeModelAbility)
+            else if (typeName.Equals(customizeName) || Player.Instance.abilities[i] is CustomizeModelAbility)
             {
                 customizeModelAbility = Player.Instance.abilities[i] as CustomizeModelAbility;
             }

@@ -31,8 +31,7 @@ public class BuyableAbility : MonoBehaviour
     {
         for (int i = 0; i < Player.Instance.abilities.Count; i++)
         {
-            string s = Player.Instance.abilities[i].GetType().FullName;
-            if (s.Equals(abilityTypeName))
+            if (Player.Instance.abilities[i].GetType().FullName.Equals(abilityTypeName))
             {
                 ability = Player.Instance.abilities[i];
                 break;
