@@ -122,8 +122,7 @@ public class ShopController : MonoBehaviour
             }
                 
             // Inactive children are included so that items on closed panels are initialized too.
-            ShopItem[] shopItems = GetComponentsInChildren<ShopItem>(true);
-            foreach (ShopItem shopItem in shopItems)
+            foreach (ShopItem shopItem in GetComponentsInChildren<ShopItem>(true))
             {
                 shopItem.Initialize();
             }
@@ -184,10 +183,10 @@ public class ShopController : MonoBehaviour
 
         if (ShopOverlay)
         {
-            var name = SceneManager.GetActiveScene().name;
+            var sceneName = SceneManager.GetActiveScene().name;
             // The overlay appears only in the game scene, and both spellings of the name are
             // accepted.
-            ShopOverlay.SetActive(name.CompareTo("game") == 0 || name.CompareTo("Game") == 0);
+            ShopOverlay.SetActive(sceneName.CompareTo("game") == 0 || sceneName.CompareTo("Game") == 0);
         }
     }
 

@@ -92,8 +92,7 @@ public class Tab : MonoBehaviour
     {
         // The last ability whose type name matches wins. With no match, connectedAbility keeps its
         // inspector value.
-        var abilities = Player.Instance.abilities;
-        foreach (var ability in abilities)
+        foreach (var ability in Player.Instance.abilities)
         {
             if (ability.GetType().Name.Equals(connectedAbilityTypeName))
             {
