@@ -323,9 +323,9 @@ public class SkinsShop : ShopPanel
 
 	private void CheckItems()
 	{
-		foreach (var obj in otherItems)
+		foreach (var otherItem in otherItems)
 		{
-			obj.CheckMannequins();
+			otherItem.CheckMannequins();
 		}
 	}
 
@@ -501,7 +501,6 @@ public class SkinsShop : ShopPanel
         kindAbility = Player.Instance.GetAbility<KindAbility>();
 		foreach (var ability in Player.Instance.abilities)
 		{
-			string temp = ability.GetType().FullName;
             if (ability is CustomizeMaterialAbility)
             {
                 customize = ability as CustomizeAbillity;
