@@ -54,7 +54,7 @@ public class Mannequin : Animal {
                 mannequin = shopItem.mannequin;
             }
             else {
-                mannequin = shopItem.mannequin = Instantiate(mainMannequin, shopItem.transform.position, Quaternion.identity) as Mannequin;
+                mannequin = shopItem.mannequin = Instantiate(mainMannequin, shopItem.transform.position, Quaternion.identity);
 
                 shopItem.mannequin = mannequin;
                 mannequin.shopItem = shopItem;
@@ -101,8 +101,7 @@ public class Mannequin : Animal {
 
     public void Initialize()
     {
-        var renderers = GetComponentsInChildren<Renderer>(true);
-        foreach (var renderer in renderers)
+        foreach (var renderer in GetComponentsInChildren<Renderer>(true))
         {
             renderer.gameObject.layer = LayerMask.NameToLayer("Shop");
         }
@@ -142,21 +141,21 @@ public class Mannequin : Animal {
         destroyedComponents.AddRange(GetComponentsInChildren<Rigidbody>(true));
         destroyedComponents.AddRange(GetComponentsInChildren<Collider>(true));
 
-        var removeedComponents = new List<Ability>(GetComponentsInChildren<Ability>(true));
+        var removedAbilities = new List<Ability>(GetComponentsInChildren<Ability>(true));
 
         // Only active CustomizeAbillity components survive. The i-- keeps the element that shifts
         // into slot i from being skipped.
-        for (int i = 0; i < removeedComponents.Count; i++)
+        for (int i = 0; i < removedAbilities.Count; i++)
         {
-            if (removeedComponents[i] is CustomizeAbillity && removeedComponents[i].gameObject.activeSelf)
+            if (removedAbilities[i] is CustomizeAbillity && removedAbilities[i].gameObject.activeSelf)
             {
-                removeedComponents[i].animal = this;
-                removeedComponents.RemoveAt(i);
+                removedAbilities[i].animal = this;
+                removedAbilities.RemoveAt(i);
                 i--;
             }
         }
 
-        destroyedComponents.AddRange(removeedComponents.ToArray());
+        destroyedComponents.AddRange(removedAbilities.ToArray());
 
         // DestroyImmediate, not Destroy, so the components are already gone when base.Awake runs
         // below.
