@@ -34,7 +34,6 @@ public class GridLayoutScaler : MonoBehaviour
             shopCtrl = ShopController.Instance;
         }
 
-        float height = rectTransform.rect.height;
         float width = rectTransform.rect.width;
         float cellSizeX = layoutGroup.cellSize.x;
         float cellSizeY = layoutGroup.cellSize.y;
@@ -55,17 +54,17 @@ public class GridLayoutScaler : MonoBehaviour
             {
                 // New cell width scales by width/totalWidth, e.g. 800*200/860 ≈ 186 for a 800 wide
                 // rect.
-                float newRatio = width * cellSizeX / totalWidth;
-                float newHeight = newRatio * normalRatio;
+                float newWidth = width * cellSizeX / totalWidth;
+                float newHeight = newWidth * normalRatio;
 
                 if (spacingX > 0)
                 {
                     // Spacing shrinks by the same factor as the cells so the row still totals the
                     // rect width.
-                    layoutGroup.spacing = new Vector2(spacingX * (newRatio / cellSizeX), spacingY);
+                    layoutGroup.spacing = new Vector2(spacingX * (newWidth / cellSizeX), spacingY);
                 }
 
-                layoutGroup.cellSize = new Vector2(newRatio, newHeight);
+                layoutGroup.cellSize = new Vector2(newWidth, newHeight);
             }
         }
     }

@@ -77,7 +77,7 @@ public class ScrollViewHelper : MonoBehaviour
         if (moveScrollCoroutine == null) scrollTarget = scrollRect.horizontalNormalizedPosition;
         // Each step is a share of the whole range, so 3 items out of 12 moves by 0.25. A
         // totalItems of 0 gives infinity, which the clamp turns into 1.
-        scrollTarget += (float)itemsPerScroll/(float)totalItems;
+        scrollTarget += (float)itemsPerScroll/totalItems;
         if (scrollTarget > 1) scrollTarget = 1;
 
         MoveScroll();
@@ -86,7 +86,7 @@ public class ScrollViewHelper : MonoBehaviour
     public void ScrollLeft()
     {
         if (moveScrollCoroutine == null) scrollTarget = scrollRect.horizontalNormalizedPosition;
-        scrollTarget -= (float)itemsPerScroll/(float)totalItems;
+        scrollTarget -= (float)itemsPerScroll/totalItems;
         if (scrollTarget < 0) scrollTarget = 0;
 
         MoveScroll();
