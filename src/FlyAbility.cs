@@ -165,10 +165,9 @@ public class FlyAbility : BaseMoveAbility, IItemChecker
         Vector3 endEulerAngles = animal.animalTransform.eulerAngles.Y() - Vector3.right * moveDirection.y * rotateAngles - Vector3.forward * moveDirection.x * rotateAngles;
 
         
-        Vector3 lerped = Vector3.Lerp(transformEulerAgles,
+        animal.animalTransform.eulerAngles = Vector3.Lerp(transformEulerAgles,
             endEulerAngles,
             refreshTime * 4);
-        animal.animalTransform.eulerAngles = lerped;
         
         if (animal.cc != null)
         {
@@ -186,7 +185,7 @@ public class FlyAbility : BaseMoveAbility, IItemChecker
         Ray ray = new Ray(animal.animalTransform.position + Vector3.up * 2, Vector3.down);
         // Casts from 2 above the animal for a length of one step of travel plus 4, against a -5
         // layer mask.
-        RaycastHit[] hits = Physics.RaycastAll(ray, (moveSpeed * speedMultiplier + 1) * refreshTime + 4, -5, QueryTriggerInteraction.Collide);
+        RaycastHit[] hits = Physics.RaycastAll(ray, (moveSpeed * speedMultiplier + 1) * refreshTime + 4, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Collide);
 
         IEnumerable<RaycastHit> waters = hits.Where(o => o.collider.gameObject.layer == waterLayer);
 
@@ -328,8 +327,7 @@ public class FlyAbility : BaseMoveAbility, IItemChecker
     {
         if (pathFindAbility.active)
         {
-            Vector3 pathMovement = pathFindAbility.moveDirection;
-            moveDirection = pathMovement;
+            moveDirection = pathFindAbility.moveDirection;
         }
         
         //Поворачивается к последней точке если назначено
