@@ -85,20 +85,18 @@ public class WallMoveAbility : BaseMoveAbility
 
 		Ray ray = new Ray(selfTransform.position, direction);
 		RaycastHit hit;
-		bool didHit = Physics.SphereCast(ray, capsule.radius * 0.8f, out hit, raycastLength, raycastMask);
-		if (didHit)
+		if (Physics.SphereCast(ray, capsule.radius * 0.8f, out hit, raycastLength, raycastMask))
 		{
 			// Closer walls turn faster, since the rate is radius/distance.
 			LerpRotate(hit.normal, capsule.radius / hit.distance);
 		}
 		else
 		{
-			Ray ray2 = new Ray(selfTransform.position, transform.up * -1);
-			RaycastHit hit2;
-			bool didHit2 = Physics.SphereCast(ray2, capsule.radius * 0.8f, out hit2, raycastLength, raycastMask);
-			if (didHit2)
+			Ray downRay = new Ray(selfTransform.position, transform.up * -1);
+			RaycastHit downHit;
+			if (Physics.SphereCast(downRay, capsule.radius * 0.8f, out downHit, raycastLength, raycastMask))
 			{
-				LerpRotate(hit2.normal, hit2.distance * 2);
+				LerpRotate(downHit.normal, downHit.distance * 2);
 			}
 			else
 			{
@@ -156,8 +154,7 @@ public class WallMoveAbility : BaseMoveAbility
 		if (buttonFall != null)
 		{
 			// The fall button appears only on surfaces steeper than the threshold from world up.
-			float a = Vector3.Angle(normal, Vector3.up);
-			if (a > fallOffButtonShowAngle)
+			if (Vector3.Angle(normal, Vector3.up) > fallOffButtonShowAngle)
 			{
 				buttonFall.SetActive(true);
 			}
@@ -208,16 +205,15 @@ public class WallMoveAbility : BaseMoveAbility
 
 	protected override void CastPlayerJoystick()
 	{
-		var vector = Player.Instance.Joystick;
-		moveDirection = new Vector3(vector.x, 0, vector.y);
+		var joystick = Player.Instance.Joystick;
+		moveDirection = new Vector3(joystick.x, 0, joystick.y);
 	}
 
 	protected override void CastBotMovement()
 	{
 		if (pathFindAbility.active)
 		{
-			var vector3 = pathFindAbility.moveDirection;
-			moveDirection = vector3.XZ();
+			moveDirection = pathFindAbility.moveDirection.XZ();
             
 		}
 		if ((animal as Bot).mustLookOnTarget && pathFindAbility.TargetReached)
