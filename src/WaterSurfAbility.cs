@@ -47,13 +47,13 @@ public class WaterSurfAbility : PassiveAbility
         var waterLevelHeight = amplitude * animal.animalTransform.localScale.y;
         // Ray starts 10 units above and reaches 10 plus twice the band, so it finds water up to
         // the band below the creature and catches trigger water colliders too.
-        var ray = new System.Collections.Generic.List<RaycastHit>(Physics.RaycastAll(transform.position + Vector3.up * 10, Vector3.down, 10 + waterLevelHeight * 2, layerMask, QueryTriggerInteraction.Collide));
-        if (ray.Exists(o => o.collider.gameObject.layer == waterLayer))
+        var hits = new System.Collections.Generic.List<RaycastHit>(Physics.RaycastAll(transform.position + Vector3.up * 10, Vector3.down, 10 + waterLevelHeight * 2, layerMask, QueryTriggerInteraction.Collide));
+        if (hits.Exists(o => o.collider.gameObject.layer == waterLayer))
         {
-            var myRay = ray.Find(o => o.collider.gameObject.layer == waterLayer);
+            var waterHit = hits.Find(o => o.collider.gameObject.layer == waterLayer);
             // Only counts as swimming while the creature is no higher than the band above the
             // surface; above that it leaves the water state.
-            if (myRay.point.y + waterLevelHeight >= transform.position.y)
+            if (waterHit.point.y + waterLevelHeight >= transform.position.y)
             {
                 Activate();
 
@@ -71,11 +71,11 @@ public class WaterSurfAbility : PassiveAbility
                 {
                     // Moves to the surface plus a sine bob of the band's height; with sinSpeed 1
                     // one bob takes about 6.28 seconds.
-                    animal.cc.Move((myRay.point.y - transform.position.y + waterLevelHeight * Mathf.Sin(Time.time * sinSpeed)) * Vector3.up);
+                    animal.cc.Move((waterHit.point.y - transform.position.y + waterLevelHeight * Mathf.Sin(Time.time * sinSpeed)) * Vector3.up);
                 }
                 else
                 {
-                    animal.animalTransform.Translate((myRay.point.y - transform.position.y + waterLevelHeight * Mathf.Sin(Time.time * sinSpeed)) * Vector3.up);
+                    animal.animalTransform.Translate((waterHit.point.y - transform.position.y + waterLevelHeight * Mathf.Sin(Time.time * sinSpeed)) * Vector3.up);
                 }
             }
             else
