@@ -31,7 +31,7 @@ public class HuntAbility : ActiveAbility
     GrabAbility grabAbility;
 
     //checking radius
-    WaitForSeconds yi = new WaitForSeconds(1);
+    WaitForSeconds checkInterval = new WaitForSeconds(1);
     public float baseCooldown = 20;
     public float perLevelCoolDownBonus = -1;
     public float[] perLevelMultiplier;
@@ -40,8 +40,8 @@ public class HuntAbility : ActiveAbility
     Coroutine checkingHuntCoroutine;
     Coroutine jumpCoroutine;
     private float jumpedTime;
-    YieldInstruction yiFrame = new WaitForFixedUpdate();
-    YieldInstruction yiPause = new WaitForSeconds(0.2f);
+    YieldInstruction fixedUpdateWait = new WaitForFixedUpdate();
+    YieldInstruction windUpPause = new WaitForSeconds(0.2f);
     private float flyToTargetTime;
     Transform animalTransform;
 
@@ -81,9 +81,9 @@ public class HuntAbility : ActiveAbility
         }
     }
 
-    private void FindParticle(Transform tform)
+    private void FindParticle(Transform model)
     {
-        particleSystem = tform.GetComponentInChildren<ParticleSystem>(true);
+        particleSystem = model.GetComponentInChildren<ParticleSystem>(true);
     }
 
     protected override void OnActivate()
@@ -156,8 +156,8 @@ public class HuntAbility : ActiveAbility
                 {
                     if(hit.collider != null)
                     {
-                        var tempBot = hit.collider.GetComponentInChildren<Bot>();
-                        if (tempBot && tempBot.Equals(nearBotTarget))
+                        var hitBot = hit.collider.GetComponentInChildren<Bot>();
+                        if (hitBot && hitBot.Equals(nearBotTarget))
                         {
                             // The launch cost is charged once here; HuntProcess then drains
                             // enduranceCost per second of flight.
@@ -223,12 +223,12 @@ public class HuntAbility : ActiveAbility
             if (isFirstFrame)
             {
                 // The first step waits 0.2 s as a wind-up; later steps run each fixed update.
-                yield return yiPause;
+                yield return windUpPause;
                 isFirstFrame = false;
             }
             else
             {
-                yield return yiFrame;
+                yield return fixedUpdateWait;
             }
 
             // A factor of 10 * dt closes a fixed share of the gap each step, so dt 0.02 covers 20%
@@ -252,21 +252,20 @@ public class HuntAbility : ActiveAbility
                 Health health = nearBotTarget.GetAbility<Health>();
                 if (health)
                 {
-                    var tempKillFlag = (health.ApplyDamage(this, "attacked by " + animal.name, damage * damageMultiplier, immediately: true, withEvents: true));
+                    var killed = (health.ApplyDamage(this, "attacked by " + animal.name, damage * damageMultiplier, immediately: true, withEvents: true));
 
                     if (Attacked != null)
                     {
                         Attacked(this, health);
                     }
 
-                    if (tempKillFlag && Kill != null)
+                    if (killed && Kill != null)
                     {
                         Kill(health.animal);
                     }
 
                     // Food prey is handed to GrabAbility and picked up, and the dash ends there.
-                    Food food = Food.Check(nearBotTarget.gameObject);
-                    if (food)
+                    if (Food.Check(nearBotTarget.gameObject))
                     {
                         grabAbility.CheckItem(nearBotTarget.gameObject);
                         grabAbility.Act();
@@ -305,9 +304,9 @@ public class HuntAbility : ActiveAbility
         float distance = -1;
         while (true)
         {
-            yield return yi;
+            yield return checkInterval;
             nearBotTarget = null;
-            Bot tempTarget = null;
+            Bot candidate = null;
             distance = -1;
             // Scans only while nothing is carried, no dash is running, endurance covers a launch
             // and nothing but the hunt itself holds it off (a cub's age does).
@@ -317,25 +316,25 @@ public class HuntAbility : ActiveAbility
                 && deactivators.TrueForAll(o => o == this))
             {
                 RaycastHit[] sphereCasts = Physics.SphereCastAll(animalTransform.position, huntRadius, vecUp, huntRadius, enemyMask);
-                foreach (var sc in sphereCasts)
+                foreach (var hit in sphereCasts)
                 {
-                    tempTarget = sc.collider.GetComponent<Bot>();
-                    Food food = tempTarget ? tempTarget.GetComponent<Food>() : null;
+                    candidate = hit.collider.GetComponent<Bot>();
+                    Food food = candidate ? candidate.GetComponent<Food>() : null;
                     // Candidates are food bots up to maximumEnemySize that are alive, not neutral
                     // and without an ignored tag; the nearest by squared distance wins.
-                    if (tempTarget
+                    if (candidate
                         && food
                         && food.size <= maximumEnemySize
-                        && tempTarget.GetAbility<Health>().Value > 0
-                        && tempTarget.side != Animal.Side.Neutral
-                        && !ignoredTags.Contains(tempTarget.tag)
+                        && candidate.GetAbility<Health>().Value > 0
+                        && candidate.side != Animal.Side.Neutral
+                        && !ignoredTags.Contains(candidate.tag)
                         )
                     {
-                        float radiusToThis = (animalTransform.position - tempTarget.transform.position).sqrMagnitude;
+                        float radiusToThis = (animalTransform.position - candidate.transform.position).sqrMagnitude;
                         if (distance == -1 || distance > radiusToThis)
                         {
                             distance = radiusToThis;
-                            nearBotTarget = tempTarget as Bot;
+                            nearBotTarget = candidate;
                         }
                     }
                 }
