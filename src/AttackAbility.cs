@@ -101,24 +101,24 @@ public class AttackAbility : ActiveAbility
 			{
 				continue;
 			}
-			Animal component = collidedObject.GetComponent<Animal>();
-			if (component != null && animal.side != component.side)
+			Animal targetAnimal = collidedObject.GetComponent<Animal>();
+			if (targetAnimal != null && animal.side != targetAnimal.side)
 			{
-				Health ability = component.GetAbility<Health>();
-				if (ability != null)
+				Health targetHealth = targetAnimal.GetAbility<Health>();
+				if (targetHealth != null)
 				{
 					// The returned flag marks a kill. With singeAnimalPerAttack set, the loop
 					// stops after the first kill, not after the first hit.
-					bool flag = ability.ApplyDamage(this, "attacked by " + animal.name, damage * damageMultiplier, true, true);
+					bool killed = targetHealth.ApplyDamage(this, "attacked by " + animal.name, damage * damageMultiplier, true, true);
 					if (Attacked != null)
 					{
-						Attacked(this, ability);
+						Attacked(this, targetHealth);
 					}
-					if (flag)
+					if (killed)
 					{
 						if (Kill != null)
 						{
-							Kill(component);
+							Kill(targetAnimal);
 						}
 						if (singeAnimalPerAttack)
 						{
@@ -128,7 +128,7 @@ public class AttackAbility : ActiveAbility
 				}
 				else
 				{
-					Debug.Log("There is no Health on " + component.name + ". Make sure everything is fine.", component);
+					Debug.Log("There is no Health on " + targetAnimal.name + ". Make sure everything is fine.", targetAnimal);
 				}
 			}
 		}
@@ -149,7 +149,7 @@ public class AttackAbility : ActiveAbility
 		// Example: base 10 and bonus 2 give 10, 12, 14 for levels 0 to 2.
 		for (int i = 0; i < perLevelDamage.Length; i++)
 		{
-			perLevelDamage[i] = data.baseLevel + data.perLevelBonus * (float)i;
+			perLevelDamage[i] = data.baseLevel + data.perLevelBonus * i;
 		}
 	}
 }
