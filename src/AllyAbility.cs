@@ -75,9 +75,8 @@ public class AllyAbility : PassiveAbility, IItemChecker
 		}
 		if (enemies.Count > 0)
 		{
-			float num = Vector3.Distance(ally.transform.position, base.transform.position);
 			// Drops all fights when more than maxPlayerDistance from the ally.
-			if (num > maxPlayerDistance)
+			if (Vector3.Distance(ally.transform.position, base.transform.position) > maxPlayerDistance)
 			{
 				enemies.Clear();
 			}
@@ -89,33 +88,33 @@ public class AllyAbility : PassiveAbility, IItemChecker
 		}
 		else
 		{
-			Animal component = pathFindAbility.target.GetComponent<Animal>();
-			Health health = (component != null) ? component.GetAbility<Health>() : null;
+			Animal targetAnimal = pathFindAbility.target.GetComponent<Animal>();
+			Health targetHealth = (targetAnimal != null) ? targetAnimal.GetAbility<Health>() : null;
 			// Looks for a new threat when following the ally or when the current target is dead.
-			if (pathFindAbility.target == ally.transform || (component != null && health.Value == 0f))
+			if (pathFindAbility.target == ally.transform || (targetAnimal != null && targetHealth.Value == 0f))
 			{
-				bool flag = false;
-				RaycastHit[] array = Physics.SphereCastAll(animal.animalTransform.position, allyDefenseRadius, Vector3.up, allyDefenseRadius, allyDefenseMask);
-				foreach (RaycastHit raycastHit in array)
+				bool allyInSphere = false;
+				RaycastHit[] hits = Physics.SphereCastAll(animal.animalTransform.position, allyDefenseRadius, Vector3.up, allyDefenseRadius, allyDefenseMask);
+				foreach (RaycastHit raycastHit in hits)
 				{
-					Animal component2 = raycastHit.collider.GetComponent<Animal>();
-					if (component2 != null)
+					Animal hitAnimal = raycastHit.collider.GetComponent<Animal>();
+					if (hitAnimal != null)
 					{
-						AgressiveAbility ability = component2.GetAbility<AgressiveAbility>();
-						Health ability2 = component2.GetAbility<Health>();
+						AgressiveAbility ability = hitAnimal.GetAbility<AgressiveAbility>();
+						Health hitHealth = hitAnimal.GetAbility<Health>();
 						// Only living threats are taken, as in CheckItem.
-						if (ability != null && ability.activated && ability2 != null && ability2.Value > 0f)
+						if (ability != null && ability.activated && hitHealth != null && hitHealth.Value > 0f)
 						{
-							pathFindAbility.SetTarget(this, component2.transform);
+							pathFindAbility.SetTarget(this, hitAnimal.transform);
 						}
-						else if (component2 == ally)
+						else if (hitAnimal == ally)
 						{
-							flag = true;
+							allyInSphere = true;
 						}
 					}
 				}
 				// Falls back to following the ally when the ally is not inside the sphere.
-				if (!flag)
+				if (!allyInSphere)
 				{
 					pathFindAbility.SetTarget(this, ally.transform);
 				}
@@ -129,12 +128,12 @@ public class AllyAbility : PassiveAbility, IItemChecker
 		{
 			pathFindAbility.targetReached = true;
 		}
-		Animal component = item.GetComponent<Animal>();
-		if (component != null)
+		Animal itemAnimal = item.GetComponent<Animal>();
+		if (itemAnimal != null)
 		{
-			AgressiveAbility ability = component.GetAbility<AgressiveAbility>();
-			Health ability2 = component.GetAbility<Health>();
-			if (ability != null && ability.activated && ability2 != null && ability2.Value > 0f)
+			AgressiveAbility ability = itemAnimal.GetAbility<AgressiveAbility>();
+			Health itemHealth = itemAnimal.GetAbility<Health>();
+			if (ability != null && ability.activated && itemHealth != null && itemHealth.Value > 0f)
 			{
 				enemies.Add(ability);
 			}
@@ -147,10 +146,10 @@ public class AllyAbility : PassiveAbility, IItemChecker
 		{
 			pathFindAbility.targetReached = false;
 		}
-		Animal component = item.GetComponent<Animal>();
-		if (component != null)
+		Animal itemAnimal = item.GetComponent<Animal>();
+		if (itemAnimal != null)
 		{
-			AgressiveAbility ability = component.GetAbility<AgressiveAbility>();
+			AgressiveAbility ability = itemAnimal.GetAbility<AgressiveAbility>();
 			if (ability != null)
 			{
 				enemies.Remove(ability);
