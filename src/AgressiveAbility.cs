@@ -73,8 +73,7 @@ public class AgressiveAbility : PassiveAbility, IItemChecker
 		base.Act();
 		if (!activated)
 		{
-			float sqrMagnitude = (animal.animalTransform.position - player.position).sqrMagnitude;
-			if (sqrMagnitude < agressiveRadiusSquared)
+			if ((animal.animalTransform.position - player.position).sqrMagnitude < agressiveRadiusSquared)
 			{
 				activated = true;
 				agressiveStartPos = animal.animalTransform.position;
@@ -90,8 +89,7 @@ public class AgressiveAbility : PassiveAbility, IItemChecker
 		{
 			// Measured from the chase start, not the animal, so a leash keeps the chase near where
 			// it began.
-			float sqrMagnitude2 = (agressiveStartPos - player.position).sqrMagnitude;
-			if (sqrMagnitude2 > letItGoRadiusSquared)
+			if ((agressiveStartPos - player.position).sqrMagnitude > letItGoRadiusSquared)
 			{
 				activated = false;
 				if (peaceful != null)
@@ -103,8 +101,7 @@ public class AgressiveAbility : PassiveAbility, IItemChecker
 			}
 		}
 		// Stops moving and attacks only while hostile and an enemy is inside the trigger.
-		bool flag = activated && otherAnimals.Count > 0;
-		if (flag)
+		if (activated && otherAnimals.Count > 0)
 		{
 			moves.ForEach(delegate(MoveAbility move)
 			{
@@ -134,16 +131,16 @@ public class AgressiveAbility : PassiveAbility, IItemChecker
 		{
 			pathFinder.targetReached = true;
 		}
-		Animal component = item.GetComponent<Animal>();
+		Animal itemAnimal = item.GetComponent<Animal>();
 		// Only living animals on another side are tracked, once each, with a death subscription to
 		// drop them.
-		if (component != null && component.side != animal.side && !otherAnimals.Contains(component))
+		if (itemAnimal != null && itemAnimal.side != animal.side && !otherAnimals.Contains(itemAnimal))
 		{
-			Health ability = component.GetAbility<Health>();
-			if (ability != null && ability.Value > 0f)
+			Health itemHealth = itemAnimal.GetAbility<Health>();
+			if (itemHealth != null && itemHealth.Value > 0f)
 			{
-				otherAnimals.Add(component);
-				ability.Death += RecheckAnimals;
+				otherAnimals.Add(itemAnimal);
+				itemHealth.Death += RecheckAnimals;
 			}
 		}
 	}
@@ -154,10 +151,10 @@ public class AgressiveAbility : PassiveAbility, IItemChecker
 		{
 			pathFinder.targetReached = false;
 		}
-		Animal component = item.GetComponent<Animal>();
-		if (component != null && otherAnimals.Remove(component))
+		Animal itemAnimal = item.GetComponent<Animal>();
+		if (itemAnimal != null && otherAnimals.Remove(itemAnimal))
 		{
-			component.GetAbility<Health>().Death -= RecheckAnimals;
+			itemAnimal.GetAbility<Health>().Death -= RecheckAnimals;
 		}
 	}
 }
