@@ -31,10 +31,9 @@ public class BossAbility : PassiveAbility
     public override void Act()
     {
         base.Act();
-        float dist = Vector3.Distance(animal.animalTransform.position, startPos.position);
         // Aggressive or not, beyond letGoRadius (20 by default) from home it lets go and path
         // finding is pointed back at the start point.
-        if (dist > letGoRadius)
+        if (Vector3.Distance(animal.animalTransform.position, startPos.position) > letGoRadius)
         {
             pathFindAbility.SetTarget(agressiveAbility, startPos);
             agressiveAbility.activated = false;
