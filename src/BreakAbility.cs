@@ -53,18 +53,18 @@ public class BreakAbility : Ability
         // Null entries are skipped. A Breakeable is pushed along the animal's forward, scaled by
         // damage, e.g. damage 10 gives a push of length 10. A Destroyable loses damage from its
         // health.
-        foreach (var obj in objects)
+        foreach (var hitObject in objects)
         {
-            if (obj == null)
+            if (hitObject == null)
             {
                 continue;
             }
-            Breakeable breakeable = obj.GetComponent<Breakeable>();
+            Breakeable breakeable = hitObject.GetComponent<Breakeable>();
             if (breakeable != null)
             {
                 breakeable.Break(animal.animalTransform.forward * damage, damage);
             }
-            Destroyable destroyable = obj.GetComponent<Destroyable>();
+            Destroyable destroyable = hitObject.GetComponent<Destroyable>();
             if (destroyable != null)
             {
                 destroyable.Health -= damage;

@@ -65,9 +65,9 @@ public class SuperAttackAbility : ActiveAbility
         {
             Attack(total, objects);
         }
-        foreach (GameObject obj in objects)
+        foreach (GameObject hitObject in objects)
         {
-            Animal other = obj != null ? obj.GetComponent<Animal>() : null;
+            Animal other = hitObject != null ? hitObject.GetComponent<Animal>() : null;
             Health health = other != null && other.side != animal.side ? other.GetAbility<Health>() : null;
             if (health != null && health.ApplyDamage(this, "super attacked by " + animal.name, total, true, true) && Kill != null)
             {
