@@ -62,8 +62,7 @@ public class GrabAbility : ActiveAbility, IItemChecker
             return;
         }
 
-        Transform[] trs = root.GetComponentsInChildren<Transform>();
-        foreach (var tr in trs)
+        foreach (var tr in root.GetComponentsInChildren<Transform>())
         {
             // The first child named "#mouth" wins.
             if(tr.name.Equals("#mouth"))
@@ -208,8 +207,8 @@ public class GrabAbility : ActiveAbility, IItemChecker
         Food food = Food.Check(item);
         if (food != null)
         {
-            Animal anml = item.GetComponent<Animal>();
-            if (anml != null)
+            Animal itemAnimal = item.GetComponent<Animal>();
+            if (itemAnimal != null)
             {
                 // An animal body is grabbable only by a hunter whose target type is restricted;
                 // otherwise it is rejected before the checks below, which reject living, same-side
@@ -219,11 +218,11 @@ public class GrabAbility : ActiveAbility, IItemChecker
                     return;
                 }
 
-                Health health = anml.GetAbility<Health>();
+                Health health = itemAnimal.GetAbility<Health>();
                 if ((health != null && health.Value > 0)
-                || anml.side == animal.side
-                || (grabTargetsType == GrabTargets.ONLY_NEUTRAL && anml.side != Animal.Side.Neutral)
-                || (grabTargetsType == GrabTargets.NOT_AGRESSIVE && anml.side == Animal.Side.Enemie))
+                || itemAnimal.side == animal.side
+                || (grabTargetsType == GrabTargets.ONLY_NEUTRAL && itemAnimal.side != Animal.Side.Neutral)
+                || (grabTargetsType == GrabTargets.NOT_AGRESSIVE && itemAnimal.side == Animal.Side.Enemie))
                 {
                     return;
                 }
