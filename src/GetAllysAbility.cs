@@ -58,16 +58,16 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
         string allyName = PlayerPrefs.GetString("ally_" + i + "_name" + CurrentAnimal);
         
 
-        var tempAnimal = InstantiateAlly(allyName);
+        var allyAnimal = InstantiateAlly(allyName);
 
-        AllyAbility ally = tempAnimal.GetAbility<AllyAbility>();
+        AllyAbility ally = allyAnimal.GetAbility<AllyAbility>();
 
         // Stored inverted relative to the flag: 1 means the ally can still make a child, and a
         // missing key reads as 0, meaning it cannot.
         bool canMakeChild = PlayerPrefs.GetInt("ally_" + i + "_canMakeChild" + CurrentAnimal) != 0;
         ally.iFuckedWithYou = !canMakeChild;
 
-        LoadCustomizes(i, tempAnimal);
+        LoadCustomizes(i, allyAnimal);
         
         ally.SetAlly(animal);
 
@@ -82,23 +82,20 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
     private Animal InstantiateAlly(string allyName)
     {
         // Falls back to a random ally prefab when no prefab has the saved name.
-        Animal tempAnimal = GamePrefabs.Prefabs.allies.FirstOrDefault((b) => b.name.Equals(allyName));
-        if (tempAnimal == null)
+        Animal prefab = GamePrefabs.Prefabs.allies.FirstOrDefault((b) => b.name.Equals(allyName));
+        if (prefab == null)
         {
-            tempAnimal = GamePrefabs.Prefabs.allies.RandomItem();
+            prefab = GamePrefabs.Prefabs.allies.RandomItem();
         }
-        Animal anml = UnityEngine.Object.Instantiate(tempAnimal, animal.animalTransform.position.RandomizeXZ(4,6), animal.animalTransform.rotation);
-        return anml;
+        return UnityEngine.Object.Instantiate(prefab, animal.animalTransform.position.RandomizeXZ(4,6), animal.animalTransform.rotation);
     }
 
-    private static void LoadCustomizes(int i, Animal tempAnimal)
+    private static void LoadCustomizes(int i, Animal allyAnimal)
     {
-        var tempCustoms = tempAnimal.GetAbilities<CustomizeAbillity>();
-        foreach (var temp in tempCustoms)
+        foreach (var customize in allyAnimal.GetAbilities<CustomizeAbillity>())
         {
             // Reads -1 when nothing was saved for this customization.
-            int selected = PlayerPrefs.GetInt("ally_" + i + "_customize_" + temp.name + CurrentAnimal, -1);
-            temp.selected = selected;
+            customize.selected = PlayerPrefs.GetInt("ally_" + i + "_customize_" + customize.name + CurrentAnimal, -1);
         }
     }
 
@@ -123,10 +120,9 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
     private void SaveCustomizes(int i)
     {
         
-        var tempCustoms = allies[i].GetAbilities<CustomizeAbillity>();
-        foreach (var temp in tempCustoms)
+        foreach (var customize in allies[i].GetAbilities<CustomizeAbillity>())
         {
-            PlayerPrefs.SetInt("ally_" + i + "_customize_" + temp.name + CurrentAnimal, temp.selected);
+            PlayerPrefs.SetInt("ally_" + i + "_customize_" + customize.name + CurrentAnimal, customize.selected);
         }
     }
 
@@ -193,16 +189,16 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
 
     public void CheckItem(GameObject item)
     {
-        Animal anml = item.GetComponent<Animal>();
-        if (anml != null)
+        Animal itemAnimal = item.GetComponent<Animal>();
+        if (itemAnimal != null)
         {
-            if(anml.side == this.animal.side)
+            if(itemAnimal.side == this.animal.side)
             {
-                AllyAbility ally = anml.GetAbility<AllyAbility>();
+                AllyAbility ally = itemAnimal.GetAbility<AllyAbility>();
                 // An animal qualifies only if it is same-side, active, not yet recruited and
                 // alive; an animal without Health counts as alive.
                 bool isAllyCheck = ally != null && ally.active && !ally.isAlly;
-                Health health = anml.GetAbility<Health>();
+                Health health = itemAnimal.GetAbility<Health>();
                 bool isAliveCheck = health == null || health.Value > 0;
 
                 if (isAllyCheck)
@@ -223,10 +219,10 @@ public class GetAllysAbility : ActiveAbility, IItemChecker
         // as the activator.
         RemoveActivator(item);
 
-        Animal anml = item.GetComponent<Animal>();
-        if (anml != null)
+        Animal itemAnimal = item.GetComponent<Animal>();
+        if (itemAnimal != null)
         {
-            AllyAbility ally = anml.GetAbility<AllyAbility>();
+            AllyAbility ally = itemAnimal.GetAbility<AllyAbility>();
             RemoveActivator(ally);
         }
     }
