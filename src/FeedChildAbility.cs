@@ -81,10 +81,10 @@ public class FeedChildAbility : ActiveAbility, IItemChecker
 
     public void CheckItem(GameObject item)
     {
-        Animal animal = item.GetComponent<Animal>();
-        if (animal != null)
+        Animal itemAnimal = item.GetComponent<Animal>();
+        if (itemAnimal != null)
         {
-            ChildAbility child = animal.GetAbility<ChildAbility>();
+            ChildAbility child = itemAnimal.GetAbility<ChildAbility>();
 
             // Only active children count as targets, so grown animals are skipped.
             if (child != null && child.active)

@@ -79,8 +79,8 @@ public class MakeChildAbility : ActiveAbility, IItemChecker
         GameObject prefab = kind != null && SaveManager.Instance != null ? kind.Kinds[SaveManager.Instance.saveCell.CURRENT_ANIMAL].homePrefab : null;
         GameObject home = prefab != null ? Instantiate(prefab, position, prefab.transform.rotation) : new GameObject("Home");
         home.transform.position = position;
-        Home component = home.GetComponent<Home>();
-        return component != null ? component : home.AddComponent<Home>();
+        Home existingHome = home.GetComponent<Home>();
+        return existingHome != null ? existingHome : home.AddComponent<Home>();
     }
 
     public void CheckItem(GameObject item)
