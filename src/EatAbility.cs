@@ -90,8 +90,7 @@ public class EatAbility : ActiveAbility, IItemChecker
                 }
                 if (satiety!=null)
                 {
-                    float satietyVal = restore * currentFood.satietyRestore;
-                    satiety.Value += satietyVal;
+                    satiety.Value += restore * currentFood.satietyRestore;
                 }
                 
                 if (venom!=null)
