@@ -30,52 +30,49 @@ public class AgeAbility : CustomizeAbillity
 	{
 		selected = ages.IndexOf(age);
 		animal.animalTransform.localScale = Vector3.one * age.Scale;
-		List<Ability> list = new List<Ability>();
-		foreach (string item in age.AbilitiesTypesToDeactivate)
+		List<Ability> newDeactivated = new List<Ability>();
+		foreach (string typeName in age.AbilitiesTypesToDeactivate)
 		{
-			Type type = Type.GetType(item);
-			Ability ability = animal.GetAbility(type);
+			Ability ability = animal.GetAbility(Type.GetType(typeName));
 			if (ability != null)
 			{
-				list.Add(ability);
+				newDeactivated.Add(ability);
 			}
 		}
-		List<ActiveAbility> list2 = new List<ActiveAbility>();
-		foreach (string item2 in age.AbilitiesTypesToActivate)
+		List<ActiveAbility> newActivated = new List<ActiveAbility>();
+		foreach (string typeName in age.AbilitiesTypesToActivate)
 		{
-			Type type2 = Type.GetType(item2);
-			ActiveAbility activeAbility = animal.GetAbility(type2) as ActiveAbility;
+			ActiveAbility activeAbility = animal.GetAbility(Type.GetType(typeName)) as ActiveAbility;
 			if (activeAbility != null)
 			{
-				list2.Add(activeAbility);
+				newActivated.Add(activeAbility);
 			}
 		}
 		if (currentAge != null)
 		{
-			List<Ability> list3 = new List<Ability>();
-			foreach (string item3 in currentAge.AbilitiesTypesToDeactivate)
+			List<Ability> oldDeactivated = new List<Ability>();
+			foreach (string typeName in currentAge.AbilitiesTypesToDeactivate)
 			{
-				Type type3 = Type.GetType(item3);
-				Ability ability2 = animal.GetAbility(type3);
-				if (ability2 != null)
+				Ability ability = animal.GetAbility(Type.GetType(typeName));
+				if (ability != null)
 				{
-					list3.Add(ability2);
+					oldDeactivated.Add(ability);
 				}
 			}
 			// Abilities the new age also deactivates stay in place instead of being released and
 			// re-added.
-			foreach (Ability item4 in list)
+			foreach (Ability ability in newDeactivated)
 			{
-				list3.Remove(item4);
+				oldDeactivated.Remove(ability);
 			}
-			foreach (Ability item5 in list3)
+			foreach (Ability ability in oldDeactivated)
 			{
-				item5.RemoveDeactivator(this);
+				ability.RemoveDeactivator(this);
 			}
 		}
-		foreach (Ability item6 in list)
+		foreach (Ability ability in newDeactivated)
 		{
-			item6.AddDeactivator(this);
+			ability.AddDeactivator(this);
 		}
 		ApplyStatsMultiplier(age.StatsMultiplier);
 		List<CustomizeAbillity> abilities = GetAbilities<CustomizeAbillity>();
@@ -83,22 +80,21 @@ public class AgeAbility : CustomizeAbillity
 		// age lasts.
 		if (age.UniqueMaterial != null)
 		{
-			foreach (CustomizeAbillity item7 in abilities)
+			foreach (CustomizeAbillity customize in abilities)
 			{
-				if (item7 != this)
+				if (customize != this)
 				{
-					item7.AddDeactivator(this);
+					customize.AddDeactivator(this);
 				}
 			}
-			List<CustomizeMaterialAbility> abilities2 = GetAbilities<CustomizeMaterialAbility>();
-			int num = 0;
-			if (abilities2.Count > 0)
+			List<CustomizeMaterialAbility> materialAbilities = GetAbilities<CustomizeMaterialAbility>();
+			int rendererCount = 0;
+			if (materialAbilities.Count > 0)
 			{
-				foreach (CustomizeMaterialAbility item8 in abilities2)
+				foreach (CustomizeMaterialAbility materialAbility in materialAbilities)
 				{
-					num += item8.renderers.Length;
-					Renderer[] renderers = item8.renderers;
-					foreach (Renderer renderer in renderers)
+					rendererCount += materialAbility.renderers.Length;
+					foreach (Renderer renderer in materialAbility.renderers)
 					{
 						renderer.sharedMaterial = age.UniqueMaterial;
 					}
@@ -106,25 +102,25 @@ public class AgeAbility : CustomizeAbillity
 			}
 			// Falls back to every mesh renderer in the animal when no material ability exists or
 			// none owns a renderer.
-			if (abilities2.Count == 0 || num == 0)
+			if (materialAbilities.Count == 0 || rendererCount == 0)
 			{
-				IEnumerable<Renderer> enumerable = from o in animal.GetComponentsInChildren<Renderer>()
+				IEnumerable<Renderer> meshRenderers = from o in animal.GetComponentsInChildren<Renderer>()
 					where o as MeshRenderer || o as SkinnedMeshRenderer
 					select o;
-				foreach (Renderer item9 in enumerable)
+				foreach (Renderer renderer in meshRenderers)
 				{
-					item9.sharedMaterial = age.UniqueMaterial;
+					renderer.sharedMaterial = age.UniqueMaterial;
 				}
 			}
 		}
 		else
 		{
-			foreach (CustomizeAbillity item10 in abilities)
+			foreach (CustomizeAbillity customize in abilities)
 			{
-				if (item10 != this)
+				if (customize != this)
 				{
-					item10.RemoveDeactivator(this);
-					item10.SetCustom();
+					customize.RemoveDeactivator(this);
+					customize.SetCustom();
 				}
 			}
 		}
@@ -137,8 +133,7 @@ public class AgeAbility : CustomizeAbillity
 
 	protected override void Set()
 	{
-		Age age = ages[selected];
-		Set(age);
+		Set(ages[selected]);
 	}
 
 	/// <summary>
@@ -159,7 +154,7 @@ public class AgeAbility : CustomizeAbillity
 		// The particle object is created only once; later growths reuse the existing reference.
 		if (growUpParticles == null && GamePrefabs.Prefabs.childGrowUpParticles != null)
 		{
-			growUpParticles = UnityEngine.Object.Instantiate(GamePrefabs.Prefabs.childGrowUpParticles, animal.animalTransform.position, GamePrefabs.Prefabs.childGrowUpParticles.transform.rotation) as GameObject;
+			growUpParticles = UnityEngine.Object.Instantiate(GamePrefabs.Prefabs.childGrowUpParticles, animal.animalTransform.position, GamePrefabs.Prefabs.childGrowUpParticles.transform.rotation);
 		}
 		if (Grew != null)
 		{
@@ -178,18 +173,17 @@ public class AgeAbility : CustomizeAbillity
 		{
 			ability.damageMultiplier = multiplier;
 		}
-		List<BaseMoveAbility> abilities = GetAbilities<BaseMoveAbility>();
-		foreach (BaseMoveAbility item in abilities)
+		foreach (BaseMoveAbility moveAbility in GetAbilities<BaseMoveAbility>())
 		{
-			if (item.initialized)
+			if (moveAbility.initialized)
 			{
-				item.AddMultiplier(this, multiplier);
+				moveAbility.AddMultiplier(this, multiplier);
 			}
 		}
-		Health ability2 = GetAbility<Health>();
-		if (ability2 != null)
+		Health health = GetAbility<Health>();
+		if (health != null)
 		{
-			ability2.maxValueMultiplier = multiplier;
+			health.maxValueMultiplier = multiplier;
 		}
 	}
 }
