@@ -15,22 +15,19 @@ public class KindAbility : PassiveAbility
 	{
 		base.AbilityAwake();
 		// Nothing is applied without a save cell, since the species index comes from it.
-		if ((bool)SaveManager.Instance && (bool)SaveManager.Instance.saveCell)
+		if (SaveManager.Instance && SaveManager.Instance.saveCell)
 		{
 			int currentAnimal = SaveManager.Instance.saveCell.CURRENT_ANIMAL;
-			List<Ability> list = new List<Ability>();
-			List<ActiveAbility> list2 = new List<ActiveAbility>();
-			Dictionary<string, Ability> dictionary = new Dictionary<string, Ability>();
-			Ability[] array = allKindsAbility;
-			foreach (Ability ability in array)
+			Dictionary<string, Ability> abilitiesByName = new Dictionary<string, Ability>();
+			foreach (Ability ability in allKindsAbility)
 			{
 				// Keys are upper-cased cloud names; on a duplicate the first ability wins.
 				if (ability != null && ability.cloudName.Length > 0)
 				{
 					string key = ability.cloudName.ToUpper();
-					if (!dictionary.ContainsKey(key))
+					if (!abilitiesByName.ContainsKey(key))
 					{
-						dictionary.Add(key, ability);
+						abilitiesByName.Add(key, ability);
 					}
 				}
 			}
@@ -42,84 +39,84 @@ public class KindAbility : PassiveAbility
 				{
 					continue;
 				}
-				foreach (string item in Kinds[j].AbilitiesTypesToActivate)
+				foreach (string abilityName in Kinds[j].AbilitiesTypesToActivate)
 				{
-					if (dictionary.ContainsKey(item) && !dictionary[item].deactivators.Contains(this))
+					if (abilitiesByName.ContainsKey(abilityName) && !abilitiesByName[abilityName].deactivators.Contains(this))
 					{
-						dictionary[item].AddDeactivator(this);
+						abilitiesByName[abilityName].AddDeactivator(this);
 					}
 				}
 			}
-			foreach (string item2 in Kinds[currentAnimal].AbilitiesTypesToActivate)
+			foreach (string abilityName in Kinds[currentAnimal].AbilitiesTypesToActivate)
 			{
-				if (!dictionary.ContainsKey(item2))
+				if (!abilitiesByName.ContainsKey(abilityName))
 				{
 					continue;
 				}
-				dictionary[item2].RemoveDeactivator(this);
+				abilitiesByName[abilityName].RemoveDeactivator(this);
 				// Reawakened here because it may have been held off until now.
-				dictionary[item2].AbilityAwake();
-				ActiveAbility component = dictionary[item2].GetComponent<ActiveAbility>();
-				if ((bool)component)
+				abilitiesByName[abilityName].AbilityAwake();
+				ActiveAbility activeAbility = abilitiesByName[abilityName].GetComponent<ActiveAbility>();
+				if (activeAbility)
 				{
-					component.AddActivator(dictionary[item2]);
-					dictionary[item2].AbilityStart();
+					activeAbility.AddActivator(abilitiesByName[abilityName]);
+					abilitiesByName[abilityName].AbilityStart();
 				}
 			}
-			foreach (string item3 in Kinds[currentAnimal].AbilitiesTypesToDeactivate)
+			foreach (string abilityName in Kinds[currentAnimal].AbilitiesTypesToDeactivate)
 			{
-				if (dictionary.ContainsKey(item3) && !dictionary[item3].deactivators.Contains(this))
+				if (abilitiesByName.ContainsKey(abilityName) && !abilitiesByName[abilityName].deactivators.Contains(this))
 				{
-					dictionary[item3].AddDeactivator(this);
+					abilitiesByName[abilityName].AddDeactivator(this);
 				}
 			}
-			GrabAbility ability2 = animal.GetAbility<GrabAbility>();
-			if ((bool)ability2)
+			GrabAbility grab = animal.GetAbility<GrabAbility>();
+			if (grab)
 			{
-				ability2.SetHunter(Kinds[currentAnimal].isHunter, Kinds[currentAnimal].GrabType);
+				grab.SetHunter(Kinds[currentAnimal].isHunter, Kinds[currentAnimal].GrabType);
 			}
-			EatAbility ability3 = animal.GetAbility<EatAbility>();
-			if ((bool)ability3)
+			EatAbility eat = animal.GetAbility<EatAbility>();
+			if (eat)
 			{
-				ability3.SetHunter(Kinds[currentAnimal].isHunter);
+				eat.SetHunter(Kinds[currentAnimal].isHunter);
 			}
-			Health ability4 = animal.GetAbility<Health>();
-			if ((bool)ability4)
+			Health health = animal.GetAbility<Health>();
+			if (health)
 			{
 				// Multiplies in place, so this must run only once per animal or stats compound.
-				ability4.maxValue *= Kinds[currentAnimal].Health;
-				ability4.baseStats *= Kinds[currentAnimal].Health;
+				health.maxValue *= Kinds[currentAnimal].Health;
+				health.baseStats *= Kinds[currentAnimal].Health;
 			}
-			Endurance ability5 = animal.GetAbility<Endurance>();
-			if ((bool)ability5)
+			Endurance endurance = animal.GetAbility<Endurance>();
+			if (endurance)
 			{
-				ability5.maxValue *= Kinds[currentAnimal].Endurance;
-				ability5.baseStats *= Kinds[currentAnimal].Endurance;
+				endurance.maxValue *= Kinds[currentAnimal].Endurance;
+				endurance.baseStats *= Kinds[currentAnimal].Endurance;
 			}
-			AttackAbility ability6 = animal.GetAbility<AttackAbility>();
-			if ((bool)ability6)
+			AttackAbility attack = animal.GetAbility<AttackAbility>();
+			if (attack)
 			{
-				ability6.damage *= Kinds[currentAnimal].Attack;
-				for (int k = 0; k < ability6.perLevelDamage.Length; k++)
+				attack.damage *= Kinds[currentAnimal].Attack;
+				for (int k = 0; k < attack.perLevelDamage.Length; k++)
 				{
-					ability6.perLevelDamage[k] *= Kinds[currentAnimal].Attack;
+					attack.perLevelDamage[k] *= Kinds[currentAnimal].Attack;
 				}
 			}
-			MoveAbility ability7 = animal.GetAbility<MoveAbility>();
-			if ((bool)ability7)
+			MoveAbility move = animal.GetAbility<MoveAbility>();
+			if (move)
 			{
-				ability7.moveSpeed *= Kinds[currentAnimal].Speed;
-				ability7.rotateSpeed *= Kinds[currentAnimal].Speed;
-				ability7.maxMoveBackSpeed *= Kinds[currentAnimal].Speed;
+				move.moveSpeed *= Kinds[currentAnimal].Speed;
+				move.rotateSpeed *= Kinds[currentAnimal].Speed;
+				move.maxMoveBackSpeed *= Kinds[currentAnimal].Speed;
 			}
-			if ((bool)Camera.main)
+			if (Camera.main)
 			{
-				SmoothFollow component2 = Camera.main.GetComponent<SmoothFollow>();
-				if ((bool)component2)
+				SmoothFollow smoothFollow = Camera.main.GetComponent<SmoothFollow>();
+				if (smoothFollow)
 				{
-					component2.target.localPosition = Kinds[SaveManager.Instance.saveCell.CURRENT_ANIMAL].camTarget;
+					smoothFollow.target.localPosition = Kinds[SaveManager.Instance.saveCell.CURRENT_ANIMAL].camTarget;
 					Vector3 euler = new Vector3(Kinds[SaveManager.Instance.saveCell.CURRENT_ANIMAL].camRotationX, 0f, 0f);
-					component2.target.localRotation = Quaternion.Euler(euler);
+					smoothFollow.target.localRotation = Quaternion.Euler(euler);
 				}
 			}
 		}
