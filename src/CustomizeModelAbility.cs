@@ -59,10 +59,10 @@ public class CustomizeModelAbility : CustomizeAbillity
         if (animal != Player.Instance)
         {
             //Временное решение для эскортика
-            var abil = animal.GetAbility<AllyAbility>();
-            if (abil && SaveManager.Instance && SaveManager.Instance.saveCell)
+            var allyAbility = animal.GetAbility<AllyAbility>();
+            if (allyAbility && SaveManager.Instance && SaveManager.Instance.saveCell)
             {
-                selected = (int)SaveManager.Instance.saveCell.CURRENT_ANIMAL;
+                selected = SaveManager.Instance.saveCell.CURRENT_ANIMAL;
                 currentAnimalName = SaveManager.Instance.saveCell.Animals[selected].name.ToUpper();
                 Set();
             }
@@ -85,19 +85,19 @@ public class CustomizeModelAbility : CustomizeAbillity
         {
             if (animal != Player.Instance)
             {
-                var abil = animal.GetAbility<AllyAbility>();
-                if (abil && SaveManager.Instance && SaveManager.Instance.saveCell)
+                var allyAbility = animal.GetAbility<AllyAbility>();
+                if (allyAbility && SaveManager.Instance && SaveManager.Instance.saveCell)
                 {
-                    selected = (int)SaveManager.Instance.saveCell.CURRENT_ANIMAL;
+                    selected = SaveManager.Instance.saveCell.CURRENT_ANIMAL;
                     currentAnimalName = SaveManager.Instance.saveCell.Animals[selected].name.ToUpper();
                 }
             }
             else if (SaveManager.Instance && SaveManager.Instance.saveCell)
             {
-                var allAnimalStat = SaveManager.Instance.saveCell;
+                var saveCell = SaveManager.Instance.saveCell;
 
-                selected = (int)allAnimalStat.CURRENT_ANIMAL;
-                currentAnimalName = allAnimalStat.Animals[selected].name.ToUpper();
+                selected = saveCell.CURRENT_ANIMAL;
+                currentAnimalName = saveCell.Animals[selected].name.ToUpper();
             }
 
             
@@ -129,11 +129,11 @@ public class CustomizeModelAbility : CustomizeAbillity
                         // With a name set, the model is matched by its name against the
                         // upper-cased saved animal name, so model names must be upper case; with
                         // no name, matching falls back to the index.
-                        bool activeModel = currentAnimalName.Length <= 0 ? i == selected : models[i].name.Equals(currentAnimalName);
+                        bool matches = currentAnimalName.Length <= 0 ? i == selected : models[i].name.Equals(currentAnimalName);
 
-                        models[i].model.SetActive(activeModel);
+                        models[i].model.SetActive(matches);
 
-                        if (activeModel)
+                        if (matches)
                         {
                             this.activeModel = models[i].model.transform;
                             if (GetActiveModel != null)
@@ -174,58 +174,58 @@ public class CustomizeModelAbility : CustomizeAbillity
             {
                 if (selected < gameObjects.Count || selected < this.models.Length)
                 {
-                    List<CapsuleCollider> models;
+                    List<CapsuleCollider> capsules;
 
                     if (this.models.Length > 0)
                     {
-                        models = new List<CapsuleCollider>(this.models[selected].model.GetComponentsInChildren<CapsuleCollider>(true));
+                        capsules = new List<CapsuleCollider>(this.models[selected].model.GetComponentsInChildren<CapsuleCollider>(true));
                     }
                     else
                     {
-                        models = new List<CapsuleCollider>(gameObjects[selected].GetComponentsInChildren<CapsuleCollider>(true));
+                        capsules = new List<CapsuleCollider>(gameObjects[selected].GetComponentsInChildren<CapsuleCollider>(true));
                     }
 
                     CapsuleCollider body = animal.GetComponent<CapsuleCollider>();
-                    bool forwardTriggerTriggered = false;
-                    bool bodyBocolBocolUnboboledee = false;
-                    int max = models.Count;
+                    bool forwardTriggerSet = false;
+                    bool bodySet = false;
+                    int capsuleCount = capsules.Count;
 
-                    if (max > 0)
+                    if (capsuleCount > 0)
                     {
-                        for (int i = 0; i < max; i++)
+                        for (int i = 0; i < capsuleCount; i++)
                         {
                             // The first trigger capsule shapes the forward trigger, and the first
                             // solid one shapes the body collider.
-                            if (models[i].isTrigger && forwardTrigger != null && !forwardTriggerTriggered)
+                            if (capsules[i].isTrigger && forwardTrigger != null && !forwardTriggerSet)
                             {
-                                SetCollider(forwardTrigger, models[i]);
-                                forwardTriggerTriggered = true;
+                                SetCollider(forwardTrigger, capsules[i]);
+                                forwardTriggerSet = true;
                                 var pathFindAbility = animal.GetAbility<PathFindAbility>();
                                 if (pathFindAbility && pathFindAbility.targetReachedTransform)
                                 {
                                     pathFindAbility.targetReachedTransform.localPosition =
-                                        new Vector3(models[i].transform.localPosition.x, models[i].center.y, models[i].transform.localPosition.z + models[i].center.z + models[i].height * 0.25f);
+                                        new Vector3(capsules[i].transform.localPosition.x, capsules[i].center.y, capsules[i].transform.localPosition.z + capsules[i].center.z + capsules[i].height * 0.25f);
                                 }
                             }
 
-                            if (!models[i].isTrigger && body != null && !bodyBocolBocolUnboboledee)
+                            if (!capsules[i].isTrigger && body != null && !bodySet)
                             {
-                                SetCollider(body, models[i]);
-                                bodyBocolBocolUnboboledee = true;
+                                SetCollider(body, capsules[i]);
+                                bodySet = true;
                             }
 
-                            if (forwardTriggerTriggered && bodyBocolBocolUnboboledee)
+                            if (forwardTriggerSet && bodySet)
                             {
                                 break;
                             }
                         }
 
-                        for (int i = 0; i < max; i++)
+                        for (int i = 0; i < capsuleCount; i++)
                         {
                             // All capsules on the chosen model are destroyed once copied, so only
                             // the animal's own colliders remain; a second Set on the same model
                             // finds none.
-                            Destroy(models[i]);
+                            Destroy(capsules[i]);
                         }
                     }
                 }
@@ -234,14 +234,14 @@ public class CustomizeModelAbility : CustomizeAbillity
     }
 
     /// <summary>
-    /// Copies shape and trigger flag from col2 onto col1; position and layer stay as they are.
+    /// Copies shape and trigger flag from source onto target; position and layer stay as they are.
     /// </summary>
-    private void SetCollider(CapsuleCollider col1, CapsuleCollider col2)
+    private void SetCollider(CapsuleCollider target, CapsuleCollider source)
     {
-        col1.isTrigger = col2.isTrigger;
-        col1.direction = col2.direction;
-        col1.radius = col2.radius;
-        col1.center = col2.center;
-        col1.height = col2.height;
+        target.isTrigger = source.isTrigger;
+        target.direction = source.direction;
+        target.radius = source.radius;
+        target.center = source.center;
+        target.height = source.height;
     }
 }
