@@ -24,7 +24,7 @@ public class BotManager : MonoBehaviour {
 
     Transform player;
     Transform areasContainer;
-    YieldInstruction yi = new WaitForSeconds(1f);
+    YieldInstruction checkInterval = new WaitForSeconds(1f);
 
     void Awake () {
        allysPoints = allysPointsContainer.Childs();
@@ -45,7 +45,7 @@ public class BotManager : MonoBehaviour {
     IEnumerator CheckBotAreasCoroutine () {
         while (true) {
             // Each area checks one slice of its bots per second, not all of them.
-            yield return yi;
+            yield return checkInterval;
             foreach (var botArea in botAreas) {
                 botArea.Update();
             }
@@ -76,7 +76,7 @@ public class BotManager : MonoBehaviour {
 
                 int spawnedCount = botArea.spawnedTransforms.Count;
 
-                int cuttnWAitCount = 0;
+                int triesSinceYield = 0;
 
                 // Each free point is tried at most once per pass, whether or not a bot spawns
                 // there, so the loop ends even when no point is in range.
@@ -103,12 +103,12 @@ public class BotManager : MonoBehaviour {
 
                     botPoints.RemoveAt(randomIndex);
 
-                    cuttnWAitCount++;
+                    triesSinceYield++;
 
                     // With respawnSpeed 10, it pauses one frame after every 11 tries.
-                    if (cuttnWAitCount > botArea.respawnSpeed)
+                    if (triesSinceYield > botArea.respawnSpeed)
                     {
-                        cuttnWAitCount = 0;
+                        triesSinceYield = 0;
                         yield return 0;
                     }
                 }
