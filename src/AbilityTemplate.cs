@@ -19,9 +19,9 @@ public class AbilityTemplate
         this.abilityName = name;
     }
 
-    public AbilityTemplate(string name, int val)
+    public AbilityTemplate(string name, int value)
     {
         this.abilityName = name;
-        this.value = val;
+        this.value = value;
     }
 }

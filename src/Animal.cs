@@ -89,8 +89,7 @@ public class Animal : MonoBehaviour
         // bounds 2 and 3 with one scale 0.5 give 2.5.
         if (size == 0) // Если размер не указан - высчитываем его
         {
-            var renderers = GetComponentsInChildren<Renderer>();
-            foreach (var renderer in renderers)
+            foreach (var renderer in GetComponentsInChildren<Renderer>())
             {
                 size += renderer.bounds.size.magnitude;
             }
