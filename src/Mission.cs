@@ -75,10 +75,10 @@ public class Mission : MonoBehaviour
         // The keys append curAnimal with no separator, so each animal keeps its own position in
         // the same mission, e.g. "Mission_Forest_currentTask3".
         this.currentTask = PlayerPrefs.GetInt("Mission_" + base.name + "_currentTask" + this.curAnimal);
-        int num = PlayerPrefs.GetInt("Mission_" + base.name + "_taskProgress" + this.curAnimal);
+        int savedProgress = PlayerPrefs.GetInt("Mission_" + base.name + "_taskProgress" + this.curAnimal);
         // Progress is restored only for the current task; earlier tasks are treated as done and
         // later ones as untouched.
-        this.tasks[this.currentTask].progress = num;
+        this.tasks[this.currentTask].progress = savedProgress;
         this.tasks[this.currentTask].Activate();
     }
 
@@ -90,8 +90,8 @@ public class Mission : MonoBehaviour
 
     private void Generate()
     {
-        int num = PlayerPrefs.GetInt("difficulty", 1);
-        TaskType taskType = TaskType.Eat;
+        int difficulty = PlayerPrefs.GetInt("difficulty", 1);
+        TaskType previousType = TaskType.Eat;
         if (this.currentTask - 1 < this.tasks.Count && this.tasks.Count > 0)
         {
             if (this.currentTask < 0)
@@ -99,41 +99,41 @@ public class Mission : MonoBehaviour
                 this.currentTask = 0;
             }
 
-            taskType = this.tasks[this.tasks.Count - 1].type;
+            previousType = this.tasks[this.tasks.Count - 1].type;
         }
 
-        TaskType taskType2 = TaskType.None;
+        TaskType newType = TaskType.None;
         // Rerolls until the pick differs from the previous task type and is not None, so two tasks
         // of the same type never run back to back.
-        while (taskType2 == TaskType.None || taskType2 == taskType)
+        while (newType == TaskType.None || newType == previousType)
         {
-            taskType2 = this.availableTasksToGenerate.RandomItem<TaskType>();
+            newType = this.availableTasksToGenerate.RandomItem<TaskType>();
             KindAbility ability = global::Player.Instance.GetAbility<KindAbility>();
             if (ability != null)
             {
-                int cURRENT_ANIMAL = SaveManager.Instance.saveCell.CURRENT_ANIMAL;
+                int currentAnimal = SaveManager.Instance.saveCell.CURRENT_ANIMAL;
                 // Hunters never get plant tasks and non-hunters never get meat tasks; a rejected
                 // pick becomes None and forces another roll.
-                if (ability.Kinds[cURRENT_ANIMAL].isHunter)
+                if (ability.Kinds[currentAnimal].isHunter)
                 {
-                    if (taskType2 == TaskType.EatPlant || taskType2 == TaskType.PreparePlant)
+                    if (newType == TaskType.EatPlant || newType == TaskType.PreparePlant)
                     {
-                        taskType2 = TaskType.None;
+                        newType = TaskType.None;
                     }
                 }
 
-                if (!ability.Kinds[cURRENT_ANIMAL].isHunter)
+                if (!ability.Kinds[currentAnimal].isHunter)
                 {
-                    if (taskType2 == TaskType.EatMeat || taskType2 == TaskType.PrepareMeat)
+                    if (newType == TaskType.EatMeat || newType == TaskType.PrepareMeat)
                     {
-                        taskType2 = TaskType.None;
+                        newType = TaskType.None;
                     }
                 }
 
                 // Stops rolling when no type of the pool can be picked, which would otherwise loop
                 // forever.
-                if ((taskType2 == TaskType.None || taskType2 == taskType) && Array.TrueForAll(this.availableTasksToGenerate, t => t == TaskType.None || t == taskType
-                    || (ability.Kinds[cURRENT_ANIMAL].isHunter ? t == TaskType.EatPlant || t == TaskType.PreparePlant : t == TaskType.EatMeat || t == TaskType.PrepareMeat)))
+                if ((newType == TaskType.None || newType == previousType) && Array.TrueForAll(this.availableTasksToGenerate, t => t == TaskType.None || t == previousType
+                    || (ability.Kinds[currentAnimal].isHunter ? t == TaskType.EatPlant || t == TaskType.PreparePlant : t == TaskType.EatMeat || t == TaskType.PrepareMeat)))
                 {
                     UnityEngine.Debug.LogError("Невозможно сгенерировать квесты!");
                     return;
@@ -143,8 +143,8 @@ public class Mission : MonoBehaviour
 
         // The difficulty read from prefs is overwritten by the fixed per-type target for every
         // listed type; unlisted types keep the prefs value.
-        this.InitDifficulty(taskType2, ref num);
-        this.tasks.Add(new global::Task(taskType2, num));
+        this.InitDifficulty(newType, ref difficulty);
+        this.tasks.Add(new global::Task(newType, difficulty));
     }
 
     private void InitDifficulty(TaskType type, ref int difficulty)
@@ -233,16 +233,16 @@ public class Mission : MonoBehaviour
     {
         if (this.currentTask < this.tasks.Count)
         {
-            bool flag = this.tasks[this.currentTask].SetProgress(progressType, count);
+            bool completed = this.tasks[this.currentTask].SetProgress(progressType, count);
             // A completed task saves progress 0, since NextTask moves on and the next task should
             // start empty.
-            PlayerPrefs.SetInt("Mission_" + base.name + "_taskProgress" + this.curAnimal, (!flag) ? this.tasks[this.currentTask].progress : 0);
-            if (flag)
+            PlayerPrefs.SetInt("Mission_" + base.name + "_taskProgress" + this.curAnimal, (!completed) ? this.tasks[this.currentTask].progress : 0);
+            if (completed)
             {
                 this.NextTask();
             }
 
-            return flag;
+            return completed;
         }
 
         return false;
