@@ -106,19 +106,19 @@ public class MissionManager : MonoBehaviour
     {
         // Advances from the mission being played (picked by the saved level or by the age) and
         // wraps to the first mission after the last.
-        int num = this.currentLevel + 1;
-        if (num >= this.levels.Length)
+        int nextLevel = this.currentLevel + 1;
+        if (nextLevel >= this.levels.Length)
         {
-            num = 0;
+            nextLevel = 0;
         }
 
         this.currentMission.gameObject.SetActive(false);
-        this.levels[num].gameObject.SetActive(true);
-        this.currentMission = this.levels[num];
-        this.currentLevel = num;
+        this.levels[nextLevel].gameObject.SetActive(true);
+        this.currentMission = this.levels[nextLevel];
+        this.currentLevel = nextLevel;
         this.currentMission.Initialize();
         this.currentMission.Activate();
-        PlayerPrefs.SetInt("currentLevel" + SaveManager.Instance.saveCell.CURRENT_ANIMAL, num);
+        PlayerPrefs.SetInt("currentLevel" + SaveManager.Instance.saveCell.CURRENT_ANIMAL, nextLevel);
     }
 
     public void SetMission(int index)

@@ -40,8 +40,7 @@ public class RecordsCounter : MonoBehaviour
     {
         // Distance is summed frame by frame, so the total is path length rather than straight-line
         // distance from the start.
-        float num = Vector3.Distance(Player.Instance.transform.position, this.prevPlayerPos);
-        this.meters += num;
+        this.meters += Vector3.Distance(Player.Instance.transform.position, this.prevPlayerPos);
         this.prevPlayerPos = Player.Instance.transform.position;
         // Meters are truncated for display, e.g. 12.9 shows as 12.
         UIController.Instance.UpdateRecords((int)this.meters, this.killedAnimals, this.allies);

@@ -8,18 +8,18 @@ public class RecordsPanel : MonoBehaviour
     public Text spawnedText;
     public Text rewardText;
 
-    public void Set(int meters, int killedAnaimals, int spawnedAnimals)
+    public void Set(int meters, int killedAnimals, int spawnedAnimals)
     {
         distanceText.text = meters + " meters";
-        killedText.text = killedAnaimals + " killed";
+        killedText.text = killedAnimals + " killed";
         spawnedText.text = spawnedAnimals + " allies";
     }
 
-    public void Set(int meters, int killedAnaimals, int spawnedAnimals, int reward)
+    public void Set(int meters, int killedAnimals, int spawnedAnimals, int reward)
     {
         // The reward is written first, then the three-value overload fills the shared distance,
         // kills and allies text.
         rewardText.text = reward.ToString();
-        Set(meters, killedAnaimals, spawnedAnimals);
+        Set(meters, killedAnimals, spawnedAnimals);
     }
 }
