@@ -58,9 +58,9 @@ public class SmoothFollow : MonoBehaviour
             // Rotation blends from the start point's rotation toward the target's by how far along
             // the start-to-target line the camera is, e.g. halfway gives a half blend; with no start
             // point it turns toward the target's.
-            float num = this.wallClipStartPos ? (this.transform.position - this.wallClipStartPos.position).magnitude / (this.wallClipStartPos.position - this.target.position).magnitude : 1f;
-            Quaternion b = this.wallClipStartPos ? Quaternion.Lerp(this.wallClipStartPos.rotation, this.target.rotation, num) : this.target.rotation;
-            this.transform.rotation = Quaternion.Lerp(this.transform.rotation, b, Time.deltaTime * this.rotationDamping);
+            float blend = this.wallClipStartPos ? (this.transform.position - this.wallClipStartPos.position).magnitude / (this.wallClipStartPos.position - this.target.position).magnitude : 1f;
+            Quaternion goalRotation = this.wallClipStartPos ? Quaternion.Lerp(this.wallClipStartPos.rotation, this.target.rotation, blend) : this.target.rotation;
+            this.transform.rotation = Quaternion.Lerp(this.transform.rotation, goalRotation, Time.deltaTime * this.rotationDamping);
         }
         else
         {
@@ -70,16 +70,16 @@ public class SmoothFollow : MonoBehaviour
 
     private Vector3 WallClipPosition()
     {
-        Vector3 vector = this.target.position - this.wallClipStartPos.position;
+        Vector3 startToTarget = this.target.position - this.wallClipStartPos.position;
         // The ray starts one radius behind the start point so walls touching that point are still
         // hit.
-        Ray ray = new Ray(this.wallClipStartPos.position - vector.normalized * this.sphereCastRadius, vector);
+        Ray ray = new Ray(this.wallClipStartPos.position - startToTarget.normalized * this.sphereCastRadius, startToTarget);
         RaycastHit raycastHit;
-        if (Physics.SphereCast(ray, this.sphereCastRadius, out raycastHit, vector.magnitude + this.sphereCastRadius, this.wallClipMask, QueryTriggerInteraction.Ignore))
+        if (Physics.SphereCast(ray, this.sphereCastRadius, out raycastHit, startToTarget.magnitude + this.sphereCastRadius, this.wallClipMask, QueryTriggerInteraction.Ignore))
         {
             // The camera stops six radii short of the hit point, keeping a margin from the wall,
             // but not behind the start point.
-            return this.wallClipStartPos.position + vector.normalized * Mathf.Max(0f, raycastHit.distance - this.sphereCastRadius * 6f);
+            return this.wallClipStartPos.position + startToTarget.normalized * Mathf.Max(0f, raycastHit.distance - this.sphereCastRadius * 6f);
         }
 
         return this.target.position;
