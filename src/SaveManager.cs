@@ -41,10 +41,10 @@ public class SaveManager : MonoBehaviour {
 	/// </summary>
 	public void LoadData()
     {
-        string json = Path.Combine(Application.persistentDataPath, "data.json");
-        if (File.Exists(json))
+        string path = Path.Combine(Application.persistentDataPath, "data.json");
+        if (File.Exists(path))
         {
-            saveCell = Load(json);
+            saveCell = Load(path);
         }
         else
         {
@@ -57,8 +57,7 @@ public class SaveManager : MonoBehaviour {
     /// </summary>
     public void SaveData()
     {
-        string json = Path.Combine(Application.persistentDataPath, "data.json");
-        Save(json);
+        Save(Path.Combine(Application.persistentDataPath, "data.json"));
     }
 	public void DeleteData()
     {
@@ -89,8 +88,7 @@ public class SaveManager : MonoBehaviour {
 	/// <param name="path">Path.</param>
 	void Save(string path)
     {
-        string str = JsonUtility.ToJson(saveCell);
-        File.WriteAllText(path, str);
+        File.WriteAllText(path, JsonUtility.ToJson(saveCell));
     }
     /// <summary>
 	/// Читает информацию из файла path
