@@ -84,9 +84,9 @@ namespace GameMenu
             Time.timeScale = 1;
 
             //Специализация: Возраст
-            AgeAbility h = Player.Instance.GetAbility<AgeAbility>();
+            AgeAbility ageAbility = Player.Instance.GetAbility<AgeAbility>();
 
-            if (h != null)
+            if (ageAbility != null)
             {
                 // With the age ability, the selected age index is stored as the level instead of
                 // n. Each animal keeps its own current level.
