@@ -83,11 +83,11 @@ public class AdsControl : MonoBehaviour
         // Player health events are only hooked in the scene named game or Game.
         if (active_scene_name.CompareTo("game") == 0 || active_scene_name.CompareTo("Game") == 0)
         {
-            Health ph = Player.Instance.GetAbility<Health>();
-            if (ph)
+            Health health = Player.Instance.GetAbility<Health>();
+            if (health)
             {
-                ph.Damaged += OnPlayerDamaged;
-                ph.Death += OnPlayerDeath;
+                health.Damaged += OnPlayerDamaged;
+                health.Death += OnPlayerDeath;
             }
             SetLastTime();
         }
