@@ -183,8 +183,8 @@ public class FlyAbility : BaseMoveAbility, IItemChecker
     private Vector3 CheckWaterCollision(Vector3 up)
     {
         Ray ray = new Ray(animal.animalTransform.position + Vector3.up * 2, Vector3.down);
-        // Casts from 2 above the animal for a length of one step of travel plus 4, against a -5
-        // layer mask.
+        // Casts from 2 above the animal for a length of one step of travel plus 4, against the
+        // default raycast layers.
         RaycastHit[] hits = Physics.RaycastAll(ray, (moveSpeed * speedMultiplier + 1) * refreshTime + 4, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Collide);
 
         IEnumerable<RaycastHit> waters = hits.Where(o => o.collider.gameObject.layer == waterLayer);

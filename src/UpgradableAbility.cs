@@ -52,8 +52,7 @@ public class UpgradableAbility : MonoBehaviour
 
             if (ability == null)
                 continue;
-			string tempName = ability.GetType().FullName;
-			if (string.Equals(tempName, abilityTypeName))
+			if (string.Equals(ability.GetType().FullName, abilityTypeName))
 			{
 				this.ability = ability;
 				break;
