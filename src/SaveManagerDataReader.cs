@@ -75,9 +75,10 @@ public class SaveManagerDataReader : MonoBehaviour
                     animalKind.animal.price = animals[i].price;
                     // Free animals, price 0, start as bought.
                     animalKind.animal.isBought = (animals[i].price == 0);
-                    if (this.kindsDictionary.ContainsKey(animals[i].name.ToUpper()))
+                    Kind kind;
+                    if (this.kindsDictionary.TryGetValue(animals[i].name.ToUpper(), out kind))
                     {
-                        animalKind.isHunter = this.kindsDictionary[animals[i].name.ToUpper()].isHunter;
+                        animalKind.isHunter = kind.isHunter;
                     }
 
                     SaveManager.Instance.saveCell.Animals.Add(animalKind);
